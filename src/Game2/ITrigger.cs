@@ -1,0 +1,10 @@
+namespace Game2
+{
+    /// <summary>
+    /// Implemented by objects that something else can switch on.
+    /// </summary>
+    interface ITrigger
+    {
+        void Activate();
+    }
+}

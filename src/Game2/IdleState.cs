@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework;
+
+namespace Game2
+{
+    /// <summary>
+    /// State with no behaviour of its own.
+    /// </summary>
+    class IdleState : State
+    {
+    }
+}
