@@ -92,7 +92,7 @@ namespace Game2
         /// moveSpeed here is a parallax factor: 1 follows the camera fully, smaller values scroll
         /// slower.
         /// </summary>
-        public Matrix CreateTransfoMatrix(float moveSpeed, float scale)
+        public Matrix CreateTransfoMatrix(float moveSpeed = 1f, float scale = 1f)
         {
             Vector3 screenScalingFactor;
             screenScalingFactor = new Vector3(viewportWidthOver2 / zoom, viewportHeightOver2 / zoom, 0);

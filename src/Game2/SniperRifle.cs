@@ -425,8 +425,8 @@ namespace Game2
                 GameInfo.Instance.ScreenManager.SpriteBatch.Begin(
                     SpriteSortMode.Immediate, BlendState.Additive, null, null, null, null, transMat);
 
-                GameInfo.Instance.ScreenManager.SpriteBatch.Draw(this.textureFlash, this.bulletPosition, null, new Color(255, 255, 255, (byte)alphaSpecial), this.flashRotation, this.textureFlashOrigin, 3, SpriteEffects.None, 0f);
-                GameInfo.Instance.ScreenManager.SpriteBatch.Draw(this.textureMuzzleFlash, this.bulletPosition, null, new Color(255, 255, 255, (byte)alphaSpecial), this.flashRotation, this.textureMuzzleFlashOrigin, 1, SpriteEffects.None, 0f);
+                GameInfo.Instance.ScreenManager.SpriteBatch.Draw(this.textureFlash, this.bulletPosition, null, new Color((byte)255, (byte)255, (byte)255, (byte)alphaSpecial), this.flashRotation, this.textureFlashOrigin, 3, SpriteEffects.None, 0f);
+                GameInfo.Instance.ScreenManager.SpriteBatch.Draw(this.textureMuzzleFlash, this.bulletPosition, null, new Color((byte)255, (byte)255, (byte)255, (byte)alphaSpecial), this.flashRotation, this.textureMuzzleFlashOrigin, 1, SpriteEffects.None, 0f);
 
                 GameInfo.Instance.ScreenManager.SpriteBatch.End();
             }

@@ -4,35 +4,6 @@ using Microsoft.Xna.Framework;
 namespace Game2
 {
     /// <summary>
-    /// Controls the collision detection and response behavior of a tile.
-    /// </summary>
-    public enum TileCollision
-    {
-        /// <summary>
-        /// A passable tile is one which does not hinder player motion at all.
-        /// </summary>
-        Passable = 0,
-
-        /// <summary>
-        /// An impassable tile is one which does not allow the player to move through
-        /// it at all. It is completely solid.
-        /// </summary>
-        Impassable = 1,
-
-        /// <summary>
-        /// A platform tile is one which behaves like a passable tile except when the
-        /// player is above it. A player can jump up through a platform as well as move
-        /// past it to the left and right, but can not fall down through the top of it.
-        /// </summary>
-        Platform = 3,
-
-        /// <summary>
-        /// Values are explicit; 2 is not used.
-        /// </summary>
-        PressIntoSurface = 4,
-    }
-
-    /// <summary>
     /// Stores the appearance and collision behavior of a tile.
     /// </summary>
     public struct Tile

@@ -4,17 +4,6 @@ using Microsoft.Xna.Framework.Content;
 namespace MenuGameState
 {
     /// <summary>
-    /// A screen moves TransitionOn → Active, or TransitionOff → Hidden when covered. When exiting,
-    /// it ends TransitionOff and is then removed.
-    /// </summary>
-    public enum ScreenState
-    {
-        TransitionOn,
-        TransitionOff,
-        Active,
-        Hidden,
-    }
-    /// <summary>
     /// Base screen with a timed fade. transitionPosition 0 means fully on and 1 means fully off.
     /// </summary>
     public abstract class GameScreen

@@ -345,7 +345,7 @@ namespace MenuGameState
                         {
                             fireArmTex = shotgunTex;
                         }
-                        else if (playerType[i] == PlayerType.ATTACKER)
+                        else if (playerType[i] == PlayerType.GUNNER)
                         {
                             fireArmTex = assaultrifleTex;
                         }
@@ -443,7 +443,7 @@ namespace MenuGameState
                         {
                             specialTex = shieldTex;
                         }
-                        else if (playerType[i] == PlayerType.ATTACKER)
+                        else if (playerType[i] == PlayerType.GUNNER)
                         {
                             specialTex = grenadeTex;
                         }
