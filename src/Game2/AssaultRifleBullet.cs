@@ -25,7 +25,7 @@ namespace Game2
             geom.position = position;
 
             geom.name = "playerbullet";
-            geom.collisionCategory = (int)CollisionCategory.PlayerBullet;
+            geom.collisionCategory = (int)Category.PlayerBullet;
             SetPlayerCategories();
 
             geom.tag = this;
@@ -49,7 +49,7 @@ namespace Game2
         private void OnCollision(Geom geom1, Geom geom2)
         {
             // Enemy bullets pass through without stopping this bullet.
-            if (geom2.collisionCategory == (int)CollisionCategory.EnnemyBullet)
+            if (geom2.collisionCategory == (int)Category.EnemyBullet)
                 return;
 
             Explode();

@@ -34,11 +34,11 @@ namespace Game2
         {
             // The category lists are only appended to, so calling these setters more than once on
             // a pooled bullet adds duplicates.
-            geom.CollidesWith.Add((int)Category.World);
+            geom.CollidesWith.Add((int)Category.Pic);
             geom.CollidesWith.Add((int)Category.Enemy);
-            geom.CollidesWith.Add((int)Category.Trigger);
-            geom.CollidesWith.Add((int)Category.Items);
-            geom.CollidesWith.Add((int)Category.Boss);
+            geom.CollidesWith.Add((int)Category.BridgeTrigger);
+            geom.CollidesWith.Add((int)Category.Explosive);
+            geom.CollidesWith.Add((int)Category.HelicoSpawner);
         }
         public void SetEnemyCategories()
         {

@@ -37,7 +37,7 @@ namespace Game2
         {
             // Ammo rises with difficulty; EarGun fires nbOfAmmo bullets per burst in a fan.
             weapon = new EarGun(2 + PathFactory.GetDifficulty(), 2000, 10, 6, 4, 500, 4000);
-            gun = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/head/gun");
+            gun = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/gun");
             gunOrigin = new Vector2(gun.Width / 2, 38);
             this.side = side;
             if (side==-1)
@@ -61,8 +61,8 @@ namespace Game2
                 geom.CreateRectangleGeom(textureColor, Vector2.Zero, new Vector2(0, 0));
             }
             geom.tag = this;
-            geom.collisionCategory = EntityCategory.enemy;
-            geom.CollidesWith.Add(EntityCategory.simple);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.Player);
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;
             geom.Active = false;

@@ -373,12 +373,12 @@ namespace Game2
             {
                 life += 1;
             }
-            else if (geom2.collisionCategory == CollisionLayers.PlayerBullets
-                || geom2.collisionCategory == CollisionLayers.PlayerSpecials)
+            else if (geom2.collisionCategory == Category.PlayerBullet
+                || geom2.collisionCategory == Category.Explosive)
             {
                     life -= 0.7f;
             }
-            else if (geom2.collisionCategory == CollisionLayers.KillZone)
+            else if (geom2.collisionCategory == Category.Pic)
             {
                 life = 0;
             }

@@ -80,7 +80,7 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, startPos);
             geom.tag = this;
-            geom.collisionCategory = (short)CollisionCategory.Enemy;
+            geom.collisionCategory = (short)Category.Enemy;
             geom.name = "EnemyRunner";
             geom.OnCollision += OnCollision;
             geom.Active = true;

@@ -48,7 +48,7 @@ namespace Game2
             geom.OnCollision += OnCollision;
 
             geom.collisionCategory = 7;
-            geom.CollidesWith.Add(Geom.PLAYER);
+            geom.CollidesWith.Add(Category.Player);
             geom.team = 9;
 
             geom.scale = 1;
@@ -64,9 +64,9 @@ namespace Game2
         public void Reset()
         {
             // Undoes the collision changes made in Explode. Reset does not clear isExploded.
-            geom.CollidesWith.Add(Geom.PLAYER);
-            geom.CollidesWith.Remove(Geom.ENEMY);
-            geom.CollidesWith.Remove(Geom.ENEMYBULLET);
+            geom.CollidesWith.Add(Category.Player);
+            geom.CollidesWith.Remove(Category.Enemy);
+            geom.CollidesWith.Remove(Category.EnemyBullet);
 
             Active = true;
             geom.position = startPosition;
@@ -76,9 +76,9 @@ namespace Game2
         {
             // Once it explodes, the geom stops hitting players and starts hitting enemies and
             // enemy bullets, then grows to the blast size.
-            geom.CollidesWith.Remove(Geom.PLAYER);
-            geom.CollidesWith.Add(Geom.ENEMY);
-            geom.CollidesWith.Add(Geom.ENEMYBULLET);
+            geom.CollidesWith.Remove(Category.Player);
+            geom.CollidesWith.Add(Category.Enemy);
+            geom.CollidesWith.Add(Category.EnemyBullet);
 
             // jouer la vibration de manette pour tous les joueurs
             for (int i = 0; i < 4; ++i)

@@ -114,7 +114,7 @@ namespace Game2
             nbOfBullet = 18 + GameInfo.Instance.playerInfo[id].specialPower / 4;
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
-            geom.collisionCategory = EntityCategory.grenade;
+            geom.collisionCategory = Category.Explosive;
             geom.team = Team.Neutral;
             geom.scale = 6f;
             geom.name = "barrel";

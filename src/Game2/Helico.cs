@@ -106,8 +106,8 @@ namespace Game2
             // The exact meaning of the two vector arguments is defined by the Geom class.
             geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(0, 50));
             geom.tag = this;
-            geom.collisionCategory = CollisionCategory.Enemy;
-            geom.CollidesWith.Add(CollisionCategory.PlayerBullet);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.PlayerBullet);
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;
             // The hull ignores hits until every add-on is dead, which turns it on in Update.

@@ -38,8 +38,8 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
             geom.tag = this;
-            geom.collisionCategory = Geom.ENEMY;
-            geom.CollidesWith.Add(Geom.PLAYER);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.Player);
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;
             geom.Active = false;

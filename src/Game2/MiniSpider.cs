@@ -79,7 +79,7 @@ namespace Game2
             this.geom = new Geom();
             this.geom.CreateRectangleGeom(GeomTexture, this.startPos, new Vector2(0, 13));
             this.geom.tag = this;
-            this.geom.collisionCategory = ObjectCategory.Enemy;
+            this.geom.collisionCategory = Category.Enemy;
             this.geom.name = "EnemyRunner";
             this.geom.OnCollision += this.OnCollision;
             this.geom.Active = true;

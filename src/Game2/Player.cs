@@ -392,12 +392,12 @@ namespace Game2
             // Team 1 together with the category lets shots and collisions tell players from
             // enemies.
             geom.team = 1;
-            geom.collisionCategory = Category.PLAYER;
-            geom.CollidesWith.Add(Category.ROCKS);
-            geom.CollidesWith.Add(Category.CLIFFS);
-            geom.CollidesWith.Add(Category.GROUNDENEMY);
-            geom.CollidesWith.Add(Category.BOSS);
-            geom.CollidesWith.Add(Category.UFO);
+            geom.collisionCategory = Category.Player;
+            geom.CollidesWith.Add(Category.Pic);
+            geom.CollidesWith.Add(Category.PowerUp);
+            geom.CollidesWith.Add(Category.Enemy);
+            geom.CollidesWith.Add(Category.Crusher);
+            geom.CollidesWith.Add(Category.FlameThrower);
             geom.name = "player";
             // Damage, healing and power-ups all arrive through this handler rather than through
             // Update.
@@ -1258,7 +1258,7 @@ namespace Game2
             // Contact damage is taken on every collision event while touching, not once per hit.
             // For example, 0.4 per event from ground enemies and 0.25 from minispiders and
             // spawners.
-            if (geom2.collisionCategory == Category.GROUNDENEMY || geom2.collisionCategory == Category.MINISPIDER)
+            if (geom2.collisionCategory == Category.Enemy)
             {
                 // Sound and blood play only on the first contact, not on every event while
                 // touching.
@@ -1295,7 +1295,7 @@ namespace Game2
                 if (life > maxLife)
                     life = maxLife;
             }
-            else if ((geom2.collisionCategory == Category.BOSS || geom2.collisionCategory == Category.BOSSLASER))
+            else if (geom2.collisionCategory == Category.Crusher || geom2.collisionCategory == Category.Pic)
             {
                 if (!hit)
                 {
@@ -1303,11 +1303,11 @@ namespace Game2
                     SoundManagerInGame.Instance.PlaySound(SoundInGame.BulletImpactFlesh);
                     GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
                 }
-                // Boss and boss laser contact takes 1 life per collision event.
+                // Crusher and pic contact takes 1 life per collision event.
                 life--;
                 hit = true;
             }
-            else if (geom2.collisionCategory == Category.UFO)
+            else if (geom2.collisionCategory == Category.FlameThrower)
             {
                 if (!hit)
                     {

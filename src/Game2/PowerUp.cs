@@ -94,10 +94,10 @@ namespace Game2
 			geom = new Geom();
 			geom.CreateRectangleGeom(texture, Vector2.Zero);
 			geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
-			// The geom is set up as an enemy that collides with bullets, which is what lets
-			// OnCollision remove it when shot.
-			geom.collisionCategory = CollisionCategory.Ennemie;
-			geom.CollidesWith.Add(CollisionCategory.Bullet);
+			// The geom collides with player bullets, which is what lets OnCollision remove it
+			// when shot; players list its category to pick it up.
+			geom.collisionCategory = Category.PowerUp;
+			geom.CollidesWith.Add(Category.PlayerBullet);
 			geom.scale = 1.0f;
 			geom.name = "powerup";
 			geom.Active = false;		
@@ -129,7 +129,7 @@ namespace Game2
 
 		private void OnCollision(Geom geom1, Geom geom2)
 		{
-			if (geom2.collisionCategory == CollisionCategory.Bullet)
+			if (geom2.collisionCategory == Category.PlayerBullet)
 			{
 				Deactivate();
 			}

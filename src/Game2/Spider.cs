@@ -234,8 +234,8 @@ namespace Game2
             this.miniSpiderSpawner = new Geom();
             this.miniSpiderSpawner.CreateRectangleGeom(this.spawner, Vector2.Zero);
             this.miniSpiderSpawner.tag = this;
-            this.miniSpiderSpawner.collisionCategory = ObjectCategory.Enemy;
-            this.miniSpiderSpawner.CollidesWith.Add(ObjectCategory.Player);
+            this.miniSpiderSpawner.collisionCategory = Category.Enemy;
+            this.miniSpiderSpawner.CollidesWith.Add(Category.Player);
             this.miniSpiderSpawner.name = "Enemy";
             this.miniSpiderSpawner.OnCollision += this.OnCollision;
             // All three hit boxes stay inactive until the arrival walk ends, so the boss cannot be
@@ -248,8 +248,8 @@ namespace Game2
             this.shieldLeft = new Geom();
             this.shieldLeft.CreateRectangleGeom(shield, Vector2.Zero);
             this.shieldLeft.tag = this;
-            this.shieldLeft.collisionCategory = ObjectCategory.Enemy;
-            this.shieldLeft.CollidesWith.Add(ObjectCategory.Player);
+            this.shieldLeft.collisionCategory = Category.Enemy;
+            this.shieldLeft.CollidesWith.Add(Category.Player);
             this.shieldLeft.name = "Enemy";
             // Both shields use OnCollision2, which plays hit effects but never lowers life.
             this.shieldLeft.OnCollision += this.OnCollision2;
@@ -259,8 +259,8 @@ namespace Game2
             this.shieldRight = new Geom();
             this.shieldRight.CreateRectangleGeom(shield, Vector2.Zero);
             this.shieldRight.tag = this;
-            this.shieldRight.collisionCategory = ObjectCategory.Enemy;
-            this.shieldRight.CollidesWith.Add(ObjectCategory.Player);
+            this.shieldRight.collisionCategory = Category.Enemy;
+            this.shieldRight.CollidesWith.Add(Category.Player);
             this.shieldRight.name = "Enemy";
             this.shieldRight.OnCollision += this.OnCollision2;
             this.shieldRight.Active = false;

@@ -42,7 +42,7 @@ namespace Game2
 
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
-            geom.collisionCategory = CollisionLayers.EnemyBullets;
+            geom.collisionCategory = Category.EnemyBullet;
             geom.team = 9;
             // The explosion geom is scaled 6 times the sprite so it reaches enemies around the
             // blast.
