@@ -38,8 +38,8 @@ namespace MenuGameState
             robot = MenuInfo.Instance.menuContent.Load<Texture2D>("Menu/robot_menu");
             bras = MenuInfo.Instance.menuContent.Load<Texture2D>("Menu/bras_robot_menu");
 
-            //required for showing FirstEncounterLevel start screen
-            GameInfo.Instance.level = 2;
+            // A new game starts at level 1, whose start screen shows the controls.
+            GameInfo.Instance.level = 1;
 
             newGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(PressStartEntrySelected);
             optionMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(OptionEntrySelected);
