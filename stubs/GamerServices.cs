@@ -2,10 +2,6 @@
 // MonoGame does not have. Only the members that the game calls. Nobody is ever signed in, nothing
 // can be bought, and the game always runs as the unpaid trial: SimulateTrialMode changes nothing,
 // and only a test's own call may set IsTrialMode.
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("Game2.Tests")]
-
 namespace Microsoft.Xna.Framework.GamerServices
 {
     public static class Guide
