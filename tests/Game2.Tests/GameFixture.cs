@@ -89,6 +89,51 @@ namespace Game2.Tests
             Assert.True(condition(), "not reached within " + maxFrames + " frames");
         }
 
+        /// <summary>
+        /// Starts a level as the difficulty and level-up screens do, one player a pad from pad one,
+        /// with no upgrades and without the controls picture.
+        /// </summary>
+        public Level StartLevel(int levelId, params PlayerType[] types)
+        {
+            PlayerIndex?[] playing = new PlayerIndex?[4];
+            PlayerType[] playerTypes = new PlayerType[4];
+            for (int i = 0; i < 4; i++)
+            {
+                GameInfo.Instance.playerInfo[i] = new PlayerInfo();
+                if (i < types.Length)
+                {
+                    playing[i] = (PlayerIndex)i;
+                    playerTypes[i] = types[i];
+                }
+            }
+            GameInfo.Instance.level = levelId;
+            GameInfo.Instance.showLvl1Control = false;
+            GameInfo.Instance.levelCompleted = false;
+            GameInfo.Instance.showFinalScreen = false;
+            Show(PlayerIndex.One, new GameplayScreen(types.Length, playing, PlayerIndex.One, playerTypes, 1));
+            return Level;
+        }
+
+        public Level Level
+        {
+            get { return Get<Level>(GameInfo.Instance.gamePlayScreen, "level"); }
+        }
+
+        /// <summary>
+        /// Reads a field that the game keeps to itself.
+        /// </summary>
+        public static T Get<T>(object owner, string field)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                System.Reflection.FieldInfo info = type.GetField(field,
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                if (info != null)
+                    return (T)info.GetValue(owner);
+            }
+            throw new ArgumentException(field);
+        }
+
         public void Dispose()
         {
             Game.Dispose();

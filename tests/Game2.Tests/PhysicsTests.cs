@@ -102,3 +102,116 @@ namespace Game2.Tests
         }
     }
 }
+
+namespace Game2.Tests
+{
+    using System.Linq;
+    using Microsoft.Xna.Framework.Input;
+
+    /// <summary>
+    /// The categories that the game's own objects set agree with what their handlers expect.
+    /// </summary>
+    [Collection("Game")]
+    public class CategoryTests
+    {
+        readonly GameFixture game;
+        static readonly GameTime frame = new GameTime(System.TimeSpan.Zero, System.TimeSpan.FromMilliseconds(1000 / 60.0));
+
+        public CategoryTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Sends a bullet from a point along a direction, stepping the game with it.
+        /// </summary>
+        void Shoot(Bullet bullet, Vector2 from, Vector2 direction, int frames)
+        {
+            bullet.Reset(from, direction, 5, 8, 0, 1, 3000, 0);
+            for (int i = 0; i < frames && bullet.Active; i++)
+            {
+                bullet.Update(frame);
+                game.Frames(1);
+            }
+        }
+
+        [Fact]
+        public void A_players_bullet_hits_an_enemy_a_boss_and_a_barrel()
+        {
+            Level level = game.StartLevel(1, PlayerType.GUNNER);
+            Player gunner = level.PlayerList[0];
+            Vector2 muzzle = gunner.geom.position + new Vector2(60, 0);
+
+            EnemyRunner runner = new EnemyRunner(level, (int)(muzzle.X + 100) / 64, (int)gunner.geom.position.Y / 48);
+            level.CreateEnemy(runner);
+            runner.geom.position = muzzle + new Vector2(100, 0);
+            Bullet bullet = new AssaultRifleBullet(Vector2.Zero, Vector2.Zero, 5, 8, 0, 1, 3000, 0);
+            Shoot(bullet, muzzle, Vector2.UnitX, 40);
+            Assert.False(bullet.Active);
+            Assert.Equal(33, GameInfo.Instance.playerInfo[0].points);
+            Assert.Equal(15f + 4 + 6 + 1 - 5, GameFixture.Get<float>(runner, "life"), 3);
+            runner.Die();
+
+            Helico helico = new Helico(level);
+            helico.LoadContent();
+            Geom boss = PhysicManager.Instance.geomList.Last(g => g.tag == helico);
+            boss.Active = true;
+            boss.position = muzzle + new Vector2(100, -50);
+            Shoot(bullet, muzzle, Vector2.UnitX, 40);
+            Assert.False(bullet.Active);
+            Assert.True(GameFixture.Get<bool>(helico, "hit"));
+            boss.Active = false;
+
+            Barrel barrel = new Barrel((int)muzzle.X / 64 + 2, (int)gunner.geom.position.Y / 48);
+            barrel.geom.position = muzzle + new Vector2(100, 0);
+            barrel.geom.Update();
+            Shoot(bullet, muzzle, Vector2.UnitX, 40);
+            Assert.False(bullet.Active);
+            Assert.Contains((long)Category.Enemy, barrel.geom.CollidesWith);
+        }
+
+        [Fact]
+        public void An_enemys_bullet_hurts_a_player_and_the_defenders_shield_stops_it()
+        {
+            Level level = game.StartLevel(1, PlayerType.GUNNER, PlayerType.DEFENDER);
+            Player gunner = level.PlayerList[0];
+            Player defender = level.PlayerList[1];
+            game.Frames(30);
+
+            float life = gunner.life;
+            Bullet bullet = new EnemyGunnerBullet(Vector2.Zero, Vector2.Zero, 5, 8, 0, 1, 3000, 0);
+            Shoot(bullet, gunner.geom.position + new Vector2(0, -150), Vector2.UnitY, 60);
+            Assert.False(bullet.Active);
+            Assert.Equal(life - 5, gunner.life);
+
+            // The shield stands 80 pixels before the defender, across its aim.
+            game.Press(Buttons.B, 1);
+            Assert.True(defender.special.Active);
+            life = defender.life;
+            int points = GameInfo.Instance.playerInfo[1].points;
+            Shoot(bullet, defender.geom.position + new Vector2(300, 0), -Vector2.UnitX, 60);
+            Assert.False(bullet.Active);
+            Assert.Equal(life, defender.life);
+            Assert.True(GameInfo.Instance.playerInfo[1].points > points);
+        }
+
+        [Fact]
+        public void A_player_picks_up_a_power_up_and_equal_teams_never_collide()
+        {
+            Level level = game.StartLevel(1, PlayerType.GUNNER, PlayerType.MEDIC);
+            Player gunner = level.PlayerList[0];
+            game.Frames(30);
+
+            // A player's bullet passes through the other players.
+            Player medic = level.PlayerList[1];
+            float life = medic.life;
+            Bullet bullet = new AssaultRifleBullet(Vector2.Zero, Vector2.Zero, 5, 8, 0, 1, 3000, 0);
+            Shoot(bullet, medic.geom.position + new Vector2(-100, 0), Vector2.UnitX, 30);
+            Assert.True(bullet.Active);
+            Assert.Equal(life, medic.life);
+
+            level.CreateNewPowerUp(gunner.geom.position + new Vector2(0, 30));
+            game.Until(() => GameFixture.Get<bool>(gunner, "powerUpActive"), 120);
+        }
+    }
+}
