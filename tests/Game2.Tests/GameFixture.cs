@@ -50,6 +50,9 @@ namespace Game2.Tests
             for (int i = 0; i < count; i++)
             {
                 VirtualGamePad.Update();
+                // With the time elapsed so far dropped, a frame is exactly one fixed 1/60 s update,
+                // however long the last one took.
+                Game.ResetElapsedTime();
                 Game.RunOneFrame();
             }
         }

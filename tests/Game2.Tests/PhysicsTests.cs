@@ -141,16 +141,15 @@ namespace Game2.Tests
             Level level = game.StartLevel(1, PlayerType.GUNNER);
             Player gunner = level.PlayerList[0];
             Vector2 muzzle = gunner.geom.position + new Vector2(60, 0);
-
-            EnemyRunner runner = new EnemyRunner(level, (int)(muzzle.X + 100) / 64, (int)gunner.geom.position.Y / 48);
-            level.CreateEnemy(runner);
-            runner.geom.position = muzzle + new Vector2(100, 0);
             Bullet bullet = new AssaultRifleBullet(Vector2.Zero, Vector2.Zero, 5, 8, 0, 1, 3000, 0);
+
+            Barrel barrel = new Barrel((int)muzzle.X / 64 + 2, (int)gunner.geom.position.Y / 48);
+            barrel.geom.position = muzzle + new Vector2(100, 0);
+            barrel.geom.Update();
             Shoot(bullet, muzzle, Vector2.UnitX, 40);
             Assert.False(bullet.Active);
-            Assert.Equal(33, GameInfo.Instance.playerInfo[0].points);
-            Assert.Equal(15f + 4 + 6 + 1 - 5, GameFixture.Get<float>(runner, "life"), 3);
-            runner.Die();
+            Assert.Contains((long)Category.Enemy, barrel.geom.CollidesWith);
+            barrel.Active = false;
 
             Helico helico = new Helico(level);
             helico.LoadContent();
@@ -162,12 +161,13 @@ namespace Game2.Tests
             Assert.True(GameFixture.Get<bool>(helico, "hit"));
             boss.Active = false;
 
-            Barrel barrel = new Barrel((int)muzzle.X / 64 + 2, (int)gunner.geom.position.Y / 48);
-            barrel.geom.position = muzzle + new Vector2(100, 0);
-            barrel.geom.Update();
+            EnemyRunner runner = new EnemyRunner(level, (int)(muzzle.X + 100) / 64, (int)gunner.geom.position.Y / 48);
+            level.CreateEnemy(runner);
+            runner.geom.position = muzzle + new Vector2(100, 0);
             Shoot(bullet, muzzle, Vector2.UnitX, 40);
             Assert.False(bullet.Active);
-            Assert.Contains((long)Category.Enemy, barrel.geom.CollidesWith);
+            Assert.Equal(3 * 33, GameInfo.Instance.playerInfo[0].points);
+            Assert.Equal(15f + 4 + 6 + 1 - 5, GameFixture.Get<float>(runner, "life"), 3);
         }
 
         [Fact]
