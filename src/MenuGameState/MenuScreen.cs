@@ -74,6 +74,11 @@ namespace MenuGameState
                 // playerIndex is the player who pressed select, and it is passed on to the entry.
                 OnSelectEntry(selectedEntry, playerIndex);
             }
+            // Cancel the menu?
+            else if (input.IsMenuCancel(ControllingPlayer, out playerIndex))
+            {
+                OnCancel(playerIndex);
+            }
         }
 
         /// <summary>
