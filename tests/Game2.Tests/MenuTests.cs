@@ -210,7 +210,7 @@ namespace Game2.Tests
             game.Press(Buttons.Start, 1);
             Assert.IsType<LoadingScreen>(game.Top);
             game.Until(() => game.Top is GameplayScreen);
-            Assert.Equal(2, GameInfo.Instance.difficulty);
+            Assert.Equal(2, PathFactory.GetDifficulty());
             Assert.Equal(1, GameInfo.Instance.level);
         }
 

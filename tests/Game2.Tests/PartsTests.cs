@@ -46,20 +46,6 @@ namespace Game2.Tests
         }
 
         [Fact]
-        public void The_difficulty_chosen_is_the_one_PathFactory_gives()
-        {
-            PlayerIndex?[] playing = { PlayerIndex.One, null, null, null };
-            PlayerType[] types = { PlayerType.GUNNER, PlayerType.SNIPER, PlayerType.MEDIC, PlayerType.DEFENDER };
-            game.Show(PlayerIndex.One, new ChooseDifficultyScreen(1, playing, PlayerIndex.One, types));
-            game.Frames(100);
-            game.Press(Buttons.DPadDown);
-            game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            game.Until(() => game.Top is GameplayScreen);
-            Assert.Equal(3, PathFactory.GetDifficulty());
-        }
-
-        [Fact]
         public void LoadingScreen_leaves_exactly_the_new_screens_in_order()
         {
             game.Show(PlayerIndex.One, new BackGroundScreen(), new MainMenuScreen(PlayerIndex.One));
