@@ -191,7 +191,7 @@ namespace Game2
                // activeBulletList.Count is read after the Add, so each bullet is given its own
                // 1-based slot number.
                activeBulletList.Add(bulletList[i]);
-               bulletList[i].Reset(new Vector2(position.X , position.Y), (direction), weapon.bulletDamage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
+               bulletList[i].Reset(new Vector2(position.X , position.Y), (direction), bulletList[i].damage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
             }
 
         }
