@@ -35,6 +35,7 @@ namespace Game2
         public override void Reset(Vector2 position, Vector2 direction, float damage, float speed, float angle, int side, float time, int id)
         {
             scale = 1;
+            isSpecial = false;
             base.Reset(position, direction, damage, speed, angle, side, time, id);
             SoundManagerInGame.Instance.PlaySound(SoundInGame.SniperRifleFire);
         }
