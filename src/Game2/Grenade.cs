@@ -114,7 +114,9 @@ namespace Game2
             nbOfBullet = 18 + GameInfo.Instance.playerInfo[id].specialPower / 4;
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
-            geom.collisionCategory = Category.Explosive;
+            // In the player bullets' category the blast reaches the enemies, which take a
+            // barrel's damage from it.
+            geom.collisionCategory = Category.PlayerBullet;
             geom.team = Team.Neutral;
             geom.scale = 6f;
             geom.name = "barrel";
