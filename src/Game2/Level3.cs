@@ -21,6 +21,8 @@ namespace Game2
             : base(levelId, nbOfPlayer, playingPlayers)
         {
             background = new Level3Background();
+            // The camera stays high enough for the helicopter, which hovers at Y -400.
+            camOrigin = new Vector2(1200, 100);
             helico = new Helico(this);
             helico.LoadContent();
             SoundManagerInGame.Instance.PlayMusic(MusicInGame.Music3);
