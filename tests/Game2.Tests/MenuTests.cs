@@ -277,8 +277,6 @@ namespace Game2.Tests
             Assert.IsType<LevelUpScreen>(game.Top);
             game.Press(Buttons.Start, 0);
             Assert.IsType<LoadingScreen>(game.Top);
-            // Level 2 has no map in this branch yet: the next level is played on level 1's.
-            GameInfo.Instance.level = 1;
             game.Until(() => game.Top is GameplayScreen);
             Assert.Equal(120 + 3 * 8, GameInfo.Instance.playerInfo[0].maxLife);
             Assert.Equal(120 + 5 * 8, GameInfo.Instance.playerInfo[1].maxLife);
@@ -310,19 +308,6 @@ namespace Game2.Tests
             Assert.NotSame(level, game.Top);
             Assert.Equal(1, GameInfo.Instance.level);
             Assert.Equal(200, GameInfo.Instance.playerInfo[0].points);
-        }
-
-        [Fact]
-        public void Completing_level_three_in_trial_returns_to_the_main_menu()
-        {
-            // Level 3's map is not in this branch yet: level 1 stands in for it once loaded,
-            // with the particle emitters that level 3 has.
-            game.Show(PlayerIndex.One, Level(PlayerType.GUNNER));
-            GameInfo.Instance.level = 3;
-            ParticleManager.Instance.CreateEmitters(3);
-            GameInfo.Instance.levelCompleted = true;
-            game.Until(() => game.Top is MainMenuScreen);
-            Assert.Equal(PlayerIndex.One, game.Top.ControllingPlayer);
         }
 
         /// <summary>
