@@ -31,6 +31,8 @@ namespace Game2.Tests
             VirtualGamePad.KeyboardEnabled = false;
             VirtualGamePad.Attach(4);
             Game = new Game1();
+            // A frame is then exactly one fixed 1/60 s update, however long the last one took.
+            Game.MaxElapsedTime = Game.TargetElapsedTime;
             Frames(3);
             FirstScreens = Screens.GetScreens();
         }
@@ -50,9 +52,6 @@ namespace Game2.Tests
             for (int i = 0; i < count; i++)
             {
                 VirtualGamePad.Update();
-                // With the time elapsed so far dropped, a frame is exactly one fixed 1/60 s update,
-                // however long the last one took.
-                Game.ResetElapsedTime();
                 Game.RunOneFrame();
             }
         }
