@@ -54,6 +54,8 @@ namespace Game2
                 {
                     timerChangeState = 0;
                     enemy.ChangeState(new RunToTargetState());
+                    // Exit has stopped the weapon; going on here would fire it again on the run.
+                    return;
                 }
             }
 
