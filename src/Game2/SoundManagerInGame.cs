@@ -587,10 +587,10 @@ namespace Game2
             // first Update.
             if (musicCurrentInstance.Volume < GameInfo.Instance.musicVolume)
             {
-                // The volume can overshoot the setting by up to 0.005. If the player lowers the
-                // music setting, the current track keeps its louder volume, because this only ever
-                // raises it.
-                musicCurrentInstance.Volume += 0.005f;
+                // The last step stops at the setting, so the track plays at the Options volume and
+                // never past 1.0, where Volume throws. If the player lowers the music setting, the
+                // current track keeps its louder volume, because this only ever raises it.
+                musicCurrentInstance.Volume = Math.Min(musicCurrentInstance.Volume + 0.005f, GameInfo.Instance.musicVolume);
             }
             // There is no fade-out before the first switch, while the previous track is still
             // null.
