@@ -55,7 +55,7 @@ namespace Game2
             walkSound = GameInfo.Instance.inGameContent.Load<Microsoft.Xna.Framework.Audio.SoundEffect>("Sound/InGame/enemy/monkeyWalk");
             walkSoundInstance = walkSound.CreateInstance();
             walkSoundInstance.IsLooped = true;
-            walkSoundInstance.Volume = 0.5f;
+            walkSoundInstance.Volume = 0.5f * GameInfo.Instance.soundVolume;
 
             // Falling and jumping use the idle strip, so only running has its own frames.
             idleAnimation = new Animation(GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Robot/Idle"),8, 100.0f, true,8,1);
