@@ -539,7 +539,7 @@ namespace Game2
                 else if (this.moveStep == 1)
                 {
                     this.velocity += 0.02f;
-                    if (this.miniSpiderSpawner.position.X <= 17500)
+                    if (this.miniSpiderSpawner.position.X >= 17500)
                     {
                         this.isMoving = false;
                     }
@@ -547,7 +547,7 @@ namespace Game2
                 else if (this.moveStep == 2)
                 {
                     this.velocity -= 0.02f;
-                    if (this.miniSpiderSpawner.position.X >= 15800)
+                    if (this.miniSpiderSpawner.position.X <= 15800)
                     {
                         this.isMoving = false;
                     }

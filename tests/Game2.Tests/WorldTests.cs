@@ -410,6 +410,12 @@ namespace Game2.Tests
             gunner.geom.position.Y = ground;
             Hits(gunner, 200, () => mini.geom.Rectangle.Intersects(gunner.geom.Rectangle));
             Assert.True(Has(Hits(gunner, 3), 0.5f));
+
+            // It walks its four legs in turn: left to 16000, right to 17500, left to 15800, right.
+            Geom body = Get<Geom>(spider, "miniSpiderSpawner");
+            foreach (Func<bool> leg in new Func<bool>[] { () => body.position.X <= 16000, () => body.position.X >= 17500,
+                                                          () => body.position.X <= 15800, () => body.position.X >= 16700 })
+                Skip(spider.Update, leg, 3000);
         }
 
         [Fact]
