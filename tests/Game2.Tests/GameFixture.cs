@@ -97,23 +97,30 @@ namespace Game2.Tests
         /// </summary>
         public Level StartLevel(int levelId, params PlayerType[] types)
         {
+            for (int i = 0; i < 4; i++)
+                GameInfo.Instance.playerInfo[i] = new PlayerInfo();
+            GameInfo.Instance.levelCompleted = false;
+            GameInfo.Instance.showFinalScreen = false;
+            Show(PlayerIndex.One, Gameplay(levelId, types));
+            return Level;
+        }
+
+        /// <summary>
+        /// A level's screen led by pad one, for pads one, two... in these classes, its controls
+        /// picture seen already.
+        /// </summary>
+        public static GameplayScreen Gameplay(int levelId, params PlayerType[] types)
+        {
             PlayerIndex?[] playing = new PlayerIndex?[4];
             PlayerType[] playerTypes = new PlayerType[4];
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < types.Length; i++)
             {
-                GameInfo.Instance.playerInfo[i] = new PlayerInfo();
-                if (i < types.Length)
-                {
-                    playing[i] = (PlayerIndex)i;
-                    playerTypes[i] = types[i];
-                }
+                playing[i] = (PlayerIndex)i;
+                playerTypes[i] = types[i];
             }
             GameInfo.Instance.level = levelId;
             GameInfo.Instance.showLvl1Control = false;
-            GameInfo.Instance.levelCompleted = false;
-            GameInfo.Instance.showFinalScreen = false;
-            Show(PlayerIndex.One, new GameplayScreen(types.Length, playing, PlayerIndex.One, playerTypes, 1));
-            return Level;
+            return new GameplayScreen(types.Length, playing, PlayerIndex.One, playerTypes, 1);
         }
 
         public Level Level
@@ -126,12 +133,25 @@ namespace Game2.Tests
         /// </summary>
         public static T Get<T>(object owner, string field)
         {
+            return (T)Field(owner, field).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Writes a field that the game keeps to itself.
+        /// </summary>
+        public static void Set(object owner, string field, object value)
+        {
+            Field(owner, field).SetValue(owner, value);
+        }
+
+        static System.Reflection.FieldInfo Field(object owner, string field)
+        {
             for (Type type = owner.GetType(); type != null; type = type.BaseType)
             {
                 System.Reflection.FieldInfo info = type.GetField(field,
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
                 if (info != null)
-                    return (T)info.GetValue(owner);
+                    return info;
             }
             throw new ArgumentException(field);
         }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Game2;
 using MenuGameState;
 using Microsoft.Xna.Framework;
@@ -27,16 +26,14 @@ namespace Game2.Tests
 
         void Start(int id)
         {
-            GameInfo.Instance.level = id;
+            GameplayScreen screen = GameFixture.Gameplay(id, PlayerType.GUNNER, PlayerType.DEFENDER);
             // The controls picture shows on the first level of a game only.
             GameInfo.Instance.showLvl1Control = id == 1;
             GameInfo.Instance.showFinalScreen = false;
             for (int i = 0; i < 4; i++)
                 GameInfo.Instance.playerInfo[i].points = 0;
-            GameplayScreen screen = new GameplayScreen(2, new PlayerIndex?[] { PlayerIndex.One, PlayerIndex.Two, null, null },
-                PlayerIndex.One, new[] { PlayerType.GUNNER, PlayerType.DEFENDER, PlayerType.MEDIC, PlayerType.SNIPER }, 1);
             game.Show(PlayerIndex.One, screen);
-            level = (Level)typeof(GameplayScreen).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+            level = game.Level;
             bullet = null;
         }
 

@@ -217,7 +217,7 @@ namespace Game2.Tests
         [Fact]
         public void Pause_stops_the_level_resumes_it_where_it_was_and_quits_to_the_main_menu()
         {
-            GameplayScreen level = Level(PlayerType.GUNNER);
+            GameplayScreen level = GameFixture.Gameplay(1, PlayerType.GUNNER);
             game.Show(PlayerIndex.One, level);
             game.Frames(30);
 
@@ -251,7 +251,7 @@ namespace Game2.Tests
                 PlayerInfo info = GameInfo.Instance.playerInfo[i];
                 info.pointsLeft = info.firePower = info.lifePower = info.specialPower = 0;
             }
-            game.Show(PlayerIndex.One, Level(PlayerType.GUNNER, PlayerType.DEFENDER));
+            game.Show(PlayerIndex.One, GameFixture.Gameplay(1, PlayerType.GUNNER, PlayerType.DEFENDER));
             GameInfo.Instance.levelCompleted = true;
             game.Until(() => game.Top is LevelUpScreen);
             game.Until(() => GameInfo.Instance.level == 2);
@@ -287,7 +287,7 @@ namespace Game2.Tests
         {
             GameInfo.Instance.playerInfo[0].points = 200;
             GameInfo.Instance.playerInfo[0].pointsLeft = 0;
-            GameplayScreen level = Level(PlayerType.GUNNER);
+            GameplayScreen level = GameFixture.Gameplay(1, PlayerType.GUNNER);
             game.Show(PlayerIndex.One, level);
             Settle();
             GameInfo.Instance.playerInfo[0].points = 500;
@@ -308,24 +308,6 @@ namespace Game2.Tests
             Assert.NotSame(level, game.Top);
             Assert.Equal(1, GameInfo.Instance.level);
             Assert.Equal(200, GameInfo.Instance.playerInfo[0].points);
-        }
-
-        /// <summary>
-        /// A level-1 screen led by pad one for pads one, two... in these classes, its controls
-        /// picture seen already.
-        /// </summary>
-        static GameplayScreen Level(params PlayerType[] classes)
-        {
-            PlayerIndex?[] players = new PlayerIndex?[4];
-            PlayerType[] types = new PlayerType[4];
-            for (int i = 0; i < classes.Length; i++)
-            {
-                players[i] = (PlayerIndex)i;
-                types[i] = classes[i];
-            }
-            GameInfo.Instance.level = 1;
-            GameInfo.Instance.showLvl1Control = false;
-            return new GameplayScreen(classes.Length, players, PlayerIndex.One, types, 1);
         }
 
         static ChooseDifficultyScreen Difficulty()

@@ -32,16 +32,7 @@ namespace Game2.Tests
 
         static void Set(object owner, string field, object value)
         {
-            for (Type type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(owner, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
+            GameFixture.Set(owner, field, value);
         }
 
         /// <summary>
