@@ -115,7 +115,7 @@ namespace Game2
                 }
 
                 // Rows are offset by 2 pixels, matching the second PlayAnimation overload.
-                source = new Rectangle((frameIndex % animation.numcoll) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcoll)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight);
+                source = new Rectangle((frameIndex % animation.numcoll) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcoll)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight - 2);
             }
         }
 

@@ -45,18 +45,17 @@ namespace Game2
         }
 
         /// <summary>
-        /// These loops index by particleCount, so the particle list must hold at least that many
-        /// entries.
+        /// These loops run over every particle in the list.
         /// </summary>
         public override void ChangeLifeTime(float lifeTime)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
                 particles[i].LifeTime = lifeTime;
         }
 
         public override void ChangePosition(Vector2 position)
         {
-            for(int i = 0; i < particleCount; i++)
+            for(int i = 0; i < particles.Count; i++)
                 particles[i].Position = position;
         }
 
@@ -97,7 +96,7 @@ namespace Game2
                         // if the particle's age is greater than its lifetime, it's dead and should be removed
                     else
                     {
-                        particles.RemoveAt(i);
+                        particles.RemoveAt(i--);
                         k = particles.Count;
                     }
                 }

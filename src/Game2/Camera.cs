@@ -64,14 +64,15 @@ namespace Game2
             if (isShaking)
             {
                 this.Shake();
-                // A duration of -1 means shake until DeactivateShake; the timer is skipped, and so
-                // is the matrix rebuild below for that frame.
-                if (shakeduration == -1) return;
-                shakeTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                if (shakeTimer > shakeduration)
+                // A duration of -1 means shake until DeactivateShake, so the timer is skipped.
+                if (shakeduration != -1)
                 {
-                    isShaking = false;
-                    shakeTimer = 0;
+                    shakeTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                    if (shakeTimer > shakeduration)
+                    {
+                        isShaking = false;
+                        shakeTimer = 0;
+                    }
                 }
             }
 

@@ -63,10 +63,14 @@ namespace Game2
 
         public void Reset()
         {
-            // Undoes the collision changes made in Explode. Reset does not clear isExploded.
+            // Undoes the collision changes and the blast size made in Explode, so the barrel is
+            // whole again.
             geom.CollidesWith.Add(Category.Player);
             geom.CollidesWith.Remove(Category.Enemy);
             geom.CollidesWith.Remove(Category.EnemyBullet);
+            if (isExploded)
+                geom.Scale(1 / explosionScale);
+            isExploded = false;
 
             Active = true;
             geom.position = startPosition;

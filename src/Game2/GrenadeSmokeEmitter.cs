@@ -26,14 +26,14 @@ namespace Game2
         }
         public override void ChangeLifeTime(float lifeTime)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].LifeTime = lifeTime;
             }
         }
         public override void ChangePosition(Vector2 position)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].Position = position;
             }
@@ -54,17 +54,17 @@ namespace Game2
             float x2 = orientation2.X* 1000;
             float y1 = orientation1.Y * 1000;
             float y2 = orientation2.Y * 1000;
-            orientation = -Vector2.Normalize(RandomVector((int)x1, (int)x2, (int)y1, (int)y2));
-            particles.Add(new Particle(lifeTime, position, orientation, random.Next(360), Color.White, 1));
-            // Spin is taken in thousandths of a radian up to 2π, then divided with integer
-            // division, so the result is a whole number from 0 to 6.
+            // A local direction, so every particle spreads opposite the orientation Reset set.
+            Vector2 direction = -Vector2.Normalize(RandomVector((int)x1, (int)x2, (int)y1, (int)y2));
+            particles.Add(new Particle(lifeTime, position, direction, random.Next(360), Color.White, 1));
+            // Spin is taken in thousandths of a radian up to 2π, so it is any angle in that range.
             float sineAngle = MathHelper.TwoPi * 1000;
 
             // k points at the particle just added. It relies on k matching particles.Count - 1,
             // and is resynced when particles are removed.
             particles[k].Age = 0;
-            particles[k].Rotation = random.Next((int)sineAngle) / 1000;
-            particles[k].Velocity = orientation;
+            particles[k].Rotation = random.Next((int)sineAngle) / 1000f;
+            particles[k].Velocity = direction;
             particles[k].Velocity *= random.Next(MaxRadius);
             k++;
         }
@@ -97,7 +97,7 @@ namespace Game2
 
                 else
                 {
-                    particles.RemoveAt(i);
+                    particles.RemoveAt(i--);
                     k = particles.Count;
                 }
             }

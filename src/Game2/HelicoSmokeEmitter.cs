@@ -35,12 +35,11 @@ namespace Game2
 
         #region Methods
         /// <summary>
-        /// These loops run up to particleCount, not particles.Count, so the list must hold at least
-        /// that many particles.
+        /// These loops run over every particle in the list.
         /// </summary>
         public override void ChangeLifeTime(float lifeTime)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].LifeTime = lifeTime;
             }
@@ -48,7 +47,7 @@ namespace Game2
 
         public override void ChangePosition(Vector2 position)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].Position = position;
             }
@@ -91,8 +90,8 @@ namespace Game2
             float TwoPI = MathHelper.TwoPi * 1000;
 
             particles[k].Age = 0;
-            // Integer division by 1000 rounds the rotation down to whole radians, 0 to 6.
-            particles[k].Rotation = random.Next((int)TwoPI) / 1000;
+            // Thousandths of a radian, so the rotation is any angle from 0 to 2π.
+            particles[k].Rotation = random.Next((int)TwoPI) / 1000f;
             particles[k].Velocity = orientation;
             // Radius
             particles[k].Velocity *= random.Next(MaxRadius);
@@ -129,9 +128,9 @@ namespace Game2
                 }
                 else
                 {
-                    // Removing at i shifts the next particle into slot i, which the loop then
-                    // skips until the next frame.
-                    particles.RemoveAt(i);
+                    // Removing at i shifts the next particle into slot i, so i steps back to
+                    // update it this frame too.
+                    particles.RemoveAt(i--);
                     // Resynchronise the write index with the shortened list.
                     k = particles.Count;
                 }

@@ -503,6 +503,7 @@ namespace Game2
         public virtual void Leave()
         {
             SoundManagerInGame.Instance.StopMusic();
+            renderTarget.Dispose();
         }
 
         /*** getters ***/

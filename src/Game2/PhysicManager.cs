@@ -63,6 +63,7 @@ namespace Game2
         {
             if (geomList != null)
                 geomList.Clear();
+            nbOfGeoms = -1;
         }
 
         //AddGeom
@@ -117,12 +118,9 @@ namespace Game2
                 //On parcour la liste des Geom et on les affiche 1 par 1
                 for (int i = 0; i < geomList.Count; i++)
                 {
-                    //Si c'est une ligne on arrete l'affichage car elle n'a pas de rectangle
+                    //Si c'est une ligne on passe a la suivante car elle n'a pas de rectangle
                     if (geomList[i].isLine)
-                    {
-                        spriteBatch.End();
-                        return;
-                    }
+                        continue;
 
                     //Colliding = rouge
                     if (geomList[i].Colliding)
@@ -178,9 +176,9 @@ namespace Game2
                 //On Update la geom
                 geomList[i].Update(gameTime);
 
-                //Remove la geom si elle doit etre supprimee
+                //Remove la geom si elle doit etre supprimee, la suivante prend son index
                 if (geomList[i].removeFromManager)
-                    geomList.RemoveAt(i);
+                    RemoveGeom(i--);
             }
         }
 

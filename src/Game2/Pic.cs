@@ -49,6 +49,8 @@ namespace Game2
         public override void Reset()
         {
             base.Reset();
+            isFalling = false;
+            acceleration = 2;
         }
 
         public override void Update(GameTime gameTime)

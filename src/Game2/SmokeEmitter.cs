@@ -59,9 +59,8 @@ namespace Game2
         /// <param name="lifeTime"></param>
         public override void ChangeLifeTime(float lifeTime)
         {
-            // Only the first particleCount particles change; Reset appends particles, so the list
-            // can be longer than that.
-            for (int i = 0; i < particleCount; i++)
+            // Every particle in the list changes, however many Reset appended or Update removed.
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].LifeTime = lifeTime;
             }
@@ -73,7 +72,7 @@ namespace Game2
         /// <param name="position"></param>
         public override void ChangePosition(Vector2 position)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].Position = position;
             }
@@ -119,9 +118,9 @@ namespace Game2
                     }
                     else
                     {
-                        // After RemoveAt, i still moves forward, so the particle that moved into
-                        // slot i is skipped until the next frame.
-                        particles.RemoveAt(i);// Removes the particles if they are dead.
+                        // i steps back, so the particle that moved into slot i is updated this
+                        // frame too.
+                        particles.RemoveAt(i--);// Removes the particles if they are dead.
                         k = particles.Count;
                     }
                 }

@@ -35,7 +35,7 @@ namespace Game2
 
         public override void ChangeLifeTime(float lifeTime)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].LifeTime = lifeTime;
             }
@@ -43,7 +43,7 @@ namespace Game2
 
         public override void ChangePosition(Vector2 position)
         {
-            for (int i = 0; i < particleCount; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].Position = position;
             }
@@ -98,9 +98,9 @@ namespace Game2
                 }
                 else
                 {
-                    // Removing while moving forward skips the element that slides into index i
-                    // until the next frame. k is reset to keep it in line with the list.
-                    particles.RemoveAt(i);
+                    // i steps back, so the element that slides into index i is updated this frame
+                    // too. k is reset to keep it in line with the list.
+                    particles.RemoveAt(i--);
                     k = particles.Count;
                 }
             }

@@ -504,8 +504,9 @@ namespace Game2
             if (initialized)
             {
                 // The track that was playing becomes the one Update fades out. If PlayMusic is
-                // called twice before a fade ends, the track being faded is dropped from tracking
-                // and keeps the volume it had reached.
+                // called twice before a fade ends, the track still fading is stopped at once.
+                if (musicLastInstance != null && !musicLastInstance.IsDisposed)
+                    musicLastInstance.Stop();
                 musicLastInstance = musicCurrentInstance;
                 // Only the instances loaded for the current level exist; the others are null. A
                 // value that does not match the level, or a value with no case, leaves

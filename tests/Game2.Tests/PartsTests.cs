@@ -43,6 +43,18 @@ namespace Game2.Tests
             game.Frames(30);
             Assert.Empty(particles);
             Assert.False(blood.Start1);
+
+            // Moving them or changing their life reaches every particle there is, however many
+            // bursts were added or have gone.
+            SmokeEmitter smoke = new SmokeEmitter(blood.Texture, Vector2.Zero, 0.5f, 3, 30);
+            smoke.ChangePosition(Vector2.One);
+            smoke.Reset(Vector2.Zero, Vector2.Zero);
+            smoke.Reset(Vector2.Zero, Vector2.Zero);
+            smoke.ChangePosition(new Vector2(7, 8));
+            smoke.ChangeLifeTime(2);
+            List<Particle> puffs = GameFixture.Get<List<Particle>>(smoke, "particles");
+            Assert.Equal(6, puffs.Count);
+            Assert.All(puffs, p => Assert.True(p.Position == new Vector2(7, 8) && p.LifeTime == 2));
         }
 
         [Fact]

@@ -76,11 +76,18 @@ namespace Game2.Tests
         public void RemoveFromManager_takes_a_geom_out_and_Add_puts_it_back_once()
         {
             Geom geom = Box(0, 0, 0, Category.EnemyBullet);
+            Geom next = Box(0, 0, 0, Category.EnemyBullet);
             Assert.Contains(geom, PhysicManager.Instance.geomList);
 
+            // The geom after the one taken out is still updated in that step, in its new place.
             geom.removeFromManager = true;
+            next.position = new Vector2(300, 0);
+            next.id = -1;
             Step();
             Assert.DoesNotContain(geom, PhysicManager.Instance.geomList);
+            Assert.Equal(280, next.Rectangle.X);
+            Assert.Equal(PhysicManager.Instance.geomList.IndexOf(next), next.id);
+            Assert.Equal(PhysicManager.Instance.geomList.Count - 1, PhysicManager.Instance.nbOfGeoms);
 
             geom.removeFromManager = false;
             geom.Add();
