@@ -124,13 +124,14 @@ namespace Game2
             explosion.Update(gameTime);
             Attack(gameTime);
             float angle =SignedAngle(new Vector2(0, 1), firingDirection);
-            // The gun turns at only 0.005 rad per frame toward the target, so it lags fast-moving
-            // players.
-            if (rotation < angle)
+            // The gun turns at only 0.005 rad per frame toward the target, the short way round, so
+            // it lags fast-moving players.
+            float turn = MathHelper.WrapAngle(angle - rotation);
+            if (turn > 0)
             {
                 rotation += 0.005f;
             }
-            else if (rotation > angle)
+            else if (turn < 0)
             {
                 rotation -= 0.005f;
             }

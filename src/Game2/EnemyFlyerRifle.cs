@@ -61,9 +61,9 @@ namespace Game2
             //si le joueur veut tirer et qu'il n'est pas en train de reload
             if (this.IsFiring && !this.isReloading)
             {
-                // Normalising a zero vector gives NaN, not zero, so the fallback to side only
-                // catches what compares equal to zero.
-                Vector2 direction = Vector2.Normalize(firingDirection);
+                // Normalising a zero vector would give NaN, so a zero aim is caught first and
+                // replaced by a horizontal shot toward the side.
+                Vector2 direction = firingDirection == Vector2.Zero ? Vector2.Zero : Vector2.Normalize(firingDirection);
                 if (direction == Vector2.Zero)
                     direction = new Vector2(side, 0);
 

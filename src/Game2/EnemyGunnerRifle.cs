@@ -53,9 +53,9 @@ namespace Game2{
 			base.Update (gameTime, playerPosition, firingDirection, flashDirection, side);
 
 			if (IsFiring && !isReloading) {
-				// Normalizing a zero vector yields NaN components, not zero, so this fallback only
-				// catches directions that normalize exactly to zero.
-				Vector2 direction = Vector2.Normalize (firingDirection);
+				// Normalizing a zero vector would yield NaN components, so a zero aim is caught
+				// first and replaced by a horizontal shot toward the side.
+				Vector2 direction = firingDirection == Vector2.Zero ? Vector2.Zero : Vector2.Normalize (firingDirection);
 				if (direction == Vector2.Zero) {
 					direction = new Vector2 (side, 0);
 				}

@@ -62,9 +62,9 @@ namespace Game2
             if (IsFiring && !isReloading)
             {
                 // Fire Direction
-                Vector2 normalizedFiringDirection = Vector2.Normalize(firingDirection);
-                // A zero aim vector gives NaN from Normalize, so that comparison is false; facing
-                // direction replaces only an exact zero.
+                // A zero aim vector would give NaN from Normalize, so it is caught first and the
+                // facing direction replaces it.
+                Vector2 normalizedFiringDirection = firingDirection == Vector2.Zero ? Vector2.Zero : Vector2.Normalize(firingDirection);
                 if (normalizedFiringDirection == Vector2.Zero)
                 {
                     normalizedFiringDirection = new Vector2(side, 0);

@@ -65,6 +65,7 @@ namespace Game2
         float moveTimer;
         int moveInterval;
         int moveState;
+        int play = 1;
 
         public Helico(Level level)
         {
@@ -183,10 +184,10 @@ namespace Game2
                     }
                 }
 
-                if (dead && !end)
+                if (dead)
                 {
                     explosionTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                    if (explosionTimer > explosionInterval)
+                    if (!end && explosionTimer > explosionInterval)
                     {
                         explosionTimer = 0;
                         explosionInterval = random.Next(100, 500);
@@ -203,8 +204,7 @@ namespace Game2
                         }
                     }
 
-                    // Explosion slots update only while dead and not yet at the end, so any blast
-                    // still running at 8 s freezes in place.
+                    // New blasts stop at the end, but those still running play out.
                     explosion[0].Update(gameTime);
                     explosion[1].Update(gameTime);
                     explosion[2].Update(gameTime);
@@ -247,6 +247,13 @@ namespace Game2
                         {
                             moveState = 1;
                         }
+                        // Drawn with the behaviour, so the player followed stays the same until
+                        // the next pick.
+                        play = 1;
+                        if (random.Next(100) > 50)
+                        {
+                            play = 2;
+                        }
                     }
 
                     if (moveState == 0)
@@ -268,13 +275,8 @@ namespace Game2
                     else
                     {
                         //move like a spy
-                        int play = 1;
                         // Half the time it tracks the first living player; otherwise the loop
                         // keeps overwriting, so it ends on the last living player.
-                        if (random.Next(100) > 50)
-                        {
-                            play = 2;
-                        }
                         for (int i = 0; i < 4; i++)
                         {
                             if (GameInfo.Instance.playingPlayers[i] != null && GameInfo.Instance.playerInfo[i].alive)

@@ -64,9 +64,8 @@ namespace Game2
         {
             ParticleManager.Instance.grenadeSmokeEmitter.Start();
 
-            // Removing at i while i increases skips every other entry, so some bullets may remain
-            // active in the list.
-            for (int i = 0; i < activeBulletList.Count; i++)
+            // Removed from the end, so every bullet of the last burst is cleared.
+            for (int i = activeBulletList.Count - 1; i >= 0; i--)
             {
                 activeBulletList[i].Active = false;
                 activeBulletList.RemoveAt(i);
@@ -161,7 +160,7 @@ namespace Game2
             {
                 activeBulletList[i].Update(gameTime);
                 if (!activeBulletList[i].Active)
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
             }
 
             if (isExploded)
@@ -170,6 +169,9 @@ namespace Game2
                 if (explosionTimer > 500)
                 {
                     geom.Active = false;
+                    // Back to the sprite's size, so the next blast is again 6 times it.
+                    geom.Scale(1 / 6f);
+                    isExploded = false;
                 }
             }
 

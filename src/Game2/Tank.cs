@@ -240,7 +240,7 @@ namespace Game2
         {
             //Flame Thrower
             flameThrowerTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-            if (flameThrowerTimer > flamethrowerInterval)
+            if (flameThrowerTimer > flamethrowerInterval && !dead)
             {
                 flameThrowerTimer = 0;
                 flameThrower.Fire();
@@ -257,7 +257,7 @@ namespace Game2
 
             //Grenade
             grenadeTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-            if (grenadeTimer > grenadeInterval)
+            if (grenadeTimer > grenadeInterval && !dead)
             {
                 grenadeTimer = 0;
                 grenade.Activate();

@@ -99,6 +99,8 @@ namespace Game2
             geom.Active = true;
 
             isExploded = true;
+            // The blast box lasts 500 ms from this reset, measured in Update.
+            explosionTimer = 0;
 
             ParticleManager.Instance.grenadeSmokeEmitter.Stop();
             gravity = 0;
@@ -164,7 +166,7 @@ namespace Game2
             {
                 activeBulletList[i].Update(gameTime);
                 if(!activeBulletList[i].Active)
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
             }
             if(isExploded)
             {
@@ -173,6 +175,9 @@ namespace Game2
                 if (explosionTimer > 500)
                 {
                     geom.Active = false;
+                    // Back to the sprite's size, so the next blast is again 6 times it.
+                    geom.Scale(1 / 6f);
+                    isExploded = false;
                 }
             }
 

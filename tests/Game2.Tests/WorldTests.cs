@@ -161,6 +161,15 @@ namespace Game2.Tests
             Assert.True(flyer.geom.position.X < start[3].X - 200);
             Assert.True(runner.geom.position.X < start[4].X - 100);
 
+            // A flyer right over its target aims at nothing and fires straight ahead.
+            Weapon gun = new EnemyFlyerRifle(8, 1000, 6, 6, 8, 1, 9000);
+            gun.Update(frame, flyer.geom.position, Vector2.Zero, Vector2.Zero, -1);
+            gun.Fire();
+            gun.Update(frame, flyer.geom.position, Vector2.Zero, Vector2.Zero, -1);
+            Bullet straight = Assert.Single(gun.activeBulletList);
+            Assert.InRange(straight.direction.X, -1.5f, -0.5f);
+            Assert.InRange(straight.direction.Y, -0.5f, 0.5f);
+
             // The gunner holds his fire on them until every one on the ground is dead.
             Enemy[] ground = { soldier, sniper, artillery, runner };
             VirtualGamePad.Pad(0).Press(Buttons.X);
@@ -376,6 +385,22 @@ namespace Game2.Tests
             game.Until(() => !flame.geom.Active && rifle.activeBulletList.Any(b => b.geom.position.X < hull.position.X - 300), 400);
             IntoLine(gunner, rifle.activeBulletList.First(b => b.geom.position.X < hull.position.X - 300));
             Assert.True(Has(Hits(gunner, 10), rifle.bulletDamage));
+
+            // Every grenade's blast lasts half a second at 6 times the grenade's size.
+            Geom blast = Get<Geom>(grenade, "geom");
+            Hits(gunner, 40, () => !blast.Active);
+            Assert.False(blast.Active);
+            float size = blast.width;
+            for (int i = 0; i < 2; i++)
+            {
+                Set(tank, "grenadeInterval", 0);
+                Hits(gunner, 80, () => Get<bool>(grenade, "isExploded"));
+                Hits(gunner, 25);
+                Assert.True(blast.Active);
+                Assert.Equal(6 * size, blast.width, 3);
+                Hits(gunner, 10, () => !blast.Active);
+                Assert.Equal(size, blast.width, 3);
+            }
         }
 
         [Fact]
@@ -392,8 +417,14 @@ namespace Game2.Tests
             Skip(spider.Update, () => !Get<bool>(spider, "arriveStep"), 1300);
             SpiderGrenade grenade = Get<SpiderGrenade>(spider, "spiderGrenade");
             Skip(spider.Update, () => Get<bool>(grenade, "isExploded"), 100);
-            IntoLine(gunner, Get<List<Bullet>>(grenade, "activeBulletList").First(b => b.Active && b.direction.Y > 0.5f));
+            List<Bullet> burst = Get<List<Bullet>>(grenade, "activeBulletList");
+            IntoLine(gunner, burst.First(b => b.Active && b.direction.Y > 0.5f));
             Assert.True(Has(Hits(gunner, 10), 4));
+            // Thrown again, it takes back every shot of the last burst.
+            List<Bullet> shots = burst.ToList();
+            grenade.Activate();
+            Assert.Empty(burst);
+            Assert.All(shots, b => Assert.False(b.Active));
 
             MiniSpider mini = Get<MiniSpider[]>(spider, "miniSpiders")[0];
             Skip(spider.Update, () => mini.active, 200);
@@ -469,6 +500,16 @@ namespace Game2.Tests
             Assert.InRange(life - Get<float>(far, "life"), 10, life - 1);
             Assert.Equal(gunner.maxLife, gunner.life);
 
+            // Reset puts the barrel back whole, at its own size, to blow up again when shot.
+            barrel.Reset();
+            game.Frames(1);
+            Assert.Equal(width, barrel.geom.width);
+            Assert.True(barrel.geom.Active);
+            Assert.Contains((long)Category.Player, barrel.geom.CollidesWith);
+            game.Press(Buttons.X);
+            game.Until(() => barrel.geom.width > width, 10);
+            game.Until(() => !barrel.Active, 60);
+
             // The power-up the near one left falls to the ground; the gunner walks into it.
             int rate = rifle.rateOfFire;
             PowerUp drop = Get<PowerUp[]>(level, "powerUps").Single(p => p.active);
@@ -534,6 +575,13 @@ namespace Game2.Tests
             List<float> hits = Hits(gunner, 60, () => pic.geom.position.Y > gunner.geom.position.Y + 120);
             Assert.True(pic.geom.position.Y > y);
             Assert.True(Has(hits, 2));
+
+            // Reset hangs it up again, to fall only when a player comes near.
+            MoveTo(level, pic.geom.position.X + 1000);
+            game.Frames(1);
+            pic.Reset();
+            game.Frames(10);
+            Assert.Equal(y, pic.geom.position.Y);
         }
 
         [Fact]
