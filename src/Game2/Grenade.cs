@@ -148,7 +148,7 @@ namespace Game2
             timer=0;
             SoundManagerInGame.Instance.PlaySound(SoundInGame.GrenadeLaunch);
             ParticleManager.Instance.grenadeSmokeEmitter.Start();
-            for (int i = 0; i < activeBulletList.Count; i++)
+            for (int i = activeBulletList.Count - 1; i >= 0; i--)
             {
                 activeBulletList[i].Active = false;
                 activeBulletList.RemoveAt(i);
@@ -176,6 +176,8 @@ namespace Game2
             geom.position = position;
             geom.Active = true;
             isExploded = true;
+            // The blast box lasts 500 ms from this reset, measured in Update.
+            explosionTimer = 0;
             ParticleManager.Instance.grenadeSmokeEmitter.Stop();
             gravity = 0;
             explosion.Explode(position, 1f,1);
@@ -220,7 +222,9 @@ namespace Game2
             if (isGrenadeLaunched)
             {
                 timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                // Fuse of 3 seconds; Deactivate detonates it.
+                // Fuse of 3000 ms on a timer that base.Update below advances too, so the grenade
+                // bursts after about 1.5 s of flight, before it falls out of view; Deactivate
+                // detonates it.
                 if (timer>3000)
                 {
                     Deactivate();
@@ -239,17 +243,18 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
 
                 if (!activeBulletList[i].Active)
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
             }
             if (isExploded)
             {
                 explosionTimer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-                // The blast hitbox lasts 500 ms. explosionTimer is never reset here, so a later
-                // explosion depends on its previous value.
+                // The blast hitbox lasts 500 ms, then goes back to the sprite's size, so the next
+                // blast is again 6 times it.
                 if (explosionTimer>500)
                 {
                     geom.Active = false;
-                    geom.Scale(0);
+                    geom.Scale(1 / 6f);
+                    isExploded = false;
                 }
             }
             explosion.Update(gameTime);

@@ -41,7 +41,7 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
 
                 if (!activeBulletList[i].Active)
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
             }
             this.side = side; 
             this.playerPosition = playerPosition;
@@ -79,6 +79,7 @@ namespace Game2
                             // The meter is charged only when a free bullet is found; if every
                             // bullet is in flight, nothing is deducted.
                             GameInfo.Instance.playerInfo[playerId].special.timer -= 3000;
+                            nbOfAmmoFired++;
                             activeBulletList.Add(bulletList[i]);
                             
                             bulletList[i].Reset(new Vector2(playerPosition.X, playerPosition.Y - 10), direction, bulletDamage, bulletSpeed, angle,side, bulletTime, activeBulletList.Count);

@@ -582,8 +582,9 @@ namespace Game2
                     if (parachuteTimer > 1000)
                         ActivateParachute();
                 }
-                else if (IsOnGround && parachuteActive)
+                else if (IsOnGround)
                 {
+                    // Also clears the time of a hop that landed before the parachute opened.
                     DeactivateParachute();
                 }
             }

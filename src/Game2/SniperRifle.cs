@@ -89,7 +89,7 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
                 if (!activeBulletList[i].Active)
                 {
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
                 }
             }
 
@@ -211,7 +211,7 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
                 if (!activeBulletList[i].Active)
                 {
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
                 }
             }
 
@@ -317,7 +317,7 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
                 if (!activeBulletList[i].Active)
                 {
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
                 }
             }
             // Grows even when not firing, so after one idle second the next press fires at once.

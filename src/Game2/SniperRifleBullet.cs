@@ -52,8 +52,9 @@ namespace Game2
 
         public override void Update(GameTime gameTime)
         {
-            // Each frame the shared emitter gets new particles at the bullet's position.
-            ParticleManager.Instance.sniperSpecialEmitter.Reset(geom.position, direction);
+            // Each frame the shared emitter gets new particles at the special bullet's position.
+            if (isSpecial)
+                ParticleManager.Instance.sniperSpecialEmitter.Reset(geom.position, direction);
             base.Update(gameTime);
         }
 
@@ -64,7 +65,8 @@ namespace Game2
 
         public override void Deactivate()
         {
-            ParticleManager.Instance.sniperSpecialEmitter.Stop();
+            if (isSpecial)
+                ParticleManager.Instance.sniperSpecialEmitter.Stop();
             base.Deactivate();
         }
 

@@ -150,7 +150,7 @@ namespace Game2
                 activeBulletList[i].Update(gameTime);
                 if (!activeBulletList[i].Active)
                 {
-                    activeBulletList.RemoveAt(i);
+                    activeBulletList.RemoveAt(i--);
                 }
             }
 

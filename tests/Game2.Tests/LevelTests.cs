@@ -191,6 +191,16 @@ namespace Game2.Tests
             Start(4);
             WalkJumpAndFight();
 
+            // Hops that each land within a second open no parachute, however many there are.
+            for (int i = 0; i < 3; i++)
+            {
+                bool parachute = false;
+                game.Press(Buttons.A);
+                Assert.False(Players[0].IsOnGround);
+                game.Until(() => (parachute |= Players[0].MaxFallSpeed == 150) || Players[0].IsOnGround, 60);
+                Assert.False(parachute);
+            }
+
             Stick(1);
             game.Until(() => Players.All(p => !p.IsOnGround), 300);
             Stick(0);

@@ -184,6 +184,12 @@ namespace Game2.Tests
             game.Frames(60);
             Assert.InRange(Camera.Instance.Position.X, 1795, 1800);
 
+            // A shake with no end (the tank's) still rebuilds the view around the camera.
+            Camera.Instance.ActivateShake(3);
+            game.Frames(1);
+            Assert.Equal(Camera.Instance.CreateTransfoMatrix(), Camera.Instance.TransfoMatrix);
+            Camera.Instance.DeactivateShake();
+
             medic.Kill();
             game.Frames(60);
             Assert.InRange(Camera.Instance.Position.X, 1700, 1705);
@@ -224,22 +230,39 @@ namespace Game2.Tests
 
             // Thrown up and ahead along the right stick, it bursts in the air into its ring of
             // bullets; then the special reloads (its delay is cut short here).
+            Geom blast = Get<Geom>(grenade, "geom");
+            float size = blast.width;
             Pad(0).SetRightStick(new Vector2(0.7f, 0.7f));
             game.Press(Buttons.B);
             Pad(0).SetRightStick(Vector2.Zero);
             Assert.True(grenade.Active);
             Assert.False(GameInfo.Instance.playerInfo[0].specialReady);
             game.Until(() => !grenade.Active, 120);
-            grenade.reloadDelay = 1000;
+            grenade.reloadDelay = 100;
             List<Bullet> ring = Get<List<Bullet>>(grenade, "activeBulletList");
             Assert.Equal(18, ring.Count(b => b.Active));
             Assert.True(Get<Vector2>(grenade, "position").Y < gunner.geom.position.Y - 100);
 
             game.Press(Buttons.B);
             Assert.False(grenade.Active);
-            game.Until(() => GameInfo.Instance.playerInfo[0].specialReady, 70);
+            game.Until(() => GameInfo.Instance.playerInfo[0].specialReady, 10);
+            // Its blast is over in half a second. Thrown again, it takes back every bullet of the
+            // last ring; set off early with B, its blast is again 6 times its size.
+            game.Until(() => !blast.Active, 30);
+            Assert.Equal(size, blast.width, 3);
+            List<Bullet> last = ring.ToList();
+            Assert.True(last.Count > 1);
             game.Press(Buttons.B);
             Assert.True(grenade.Active);
+            Assert.Empty(ring);
+            Assert.All(last, b => Assert.False(b.Active));
+            game.Press(Buttons.B);
+            Assert.False(grenade.Active);
+            game.Frames(25);
+            Assert.True(blast.Active);
+            Assert.Equal(6 * size, blast.width, 3);
+            game.Until(() => !blast.Active, 10);
+            Assert.Equal(size, blast.width, 3);
         }
 
         // 3. Defender
