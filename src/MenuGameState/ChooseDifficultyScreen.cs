@@ -104,7 +104,8 @@ namespace MenuGameState
                 LoadingScreen.Load(ScreenManager, false, null, new BackGroundScreen(), new MainMenuScreen(ControllingPlayer));
             }
 
-            else if (GamePad.GetState(controllingPlayer).IsButtonDown(Buttons.A) || GamePad.GetState(controllingPlayer).IsButtonDown(Buttons.Start))
+            // Only a new press counts, so a button still held from the last screen starts nothing.
+            else if (input.IsMenuSelect(controllingPlayer, out playerIndex) || input.IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex))
             {
                 SoundManagerMenu.Instance.PlaySound(SoundInMenu.select);
                 SoundManagerMenu.Instance.StopSound(SoundInMenu.Ambiance);

@@ -186,7 +186,7 @@ namespace MenuGameState
                     // On peut rejoindre juste si la classe est disponible
                     if (playerJoined[i] && ((playerType[i] == PlayerType.DEFENDER && defenderChosen) || (playerType[i] == PlayerType.GUNNER && gunnerChosen) || (playerType[i] == PlayerType.MEDIC && medicChosen) || (playerType[i] == PlayerType.SNIPER && sniperChosen)))
                     {
-                        return;
+                        // The class is taken: the press does nothing, and the other pads are still read.
                     }
                     else
                     {

@@ -42,7 +42,8 @@ namespace MenuGameState
         /// </summary>
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            ManageInput();
+            if (IsActive)
+                ManageInput();
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
         }
 

@@ -56,8 +56,9 @@ namespace MenuGameState
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             // Input is read before the base update, so a B press can queue the main menu load on
-            // this same frame.
-            ManageInput();
+            // this same frame. It is read only while this screen is on top and not leaving.
+            if (IsActive)
+                ManageInput();
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
         }
 

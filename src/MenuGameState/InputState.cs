@@ -39,8 +39,8 @@ namespace MenuGameState
         {
             for (int i = 0; i < MaxInputs; i++)
             {
-                // State is only refreshed for devices that report as a standard gamepad; others
-                // keep their last stored state.
+                // State is only refreshed for devices that report as a standard gamepad; others,
+                // and an unplugged pad, read as no pad.
                 GamePadCapabilities capabilities = GamePad.GetCapabilities((PlayerIndex)i);
                 if (capabilities.GamePadType == GamePadType.GamePad)
                 {
@@ -49,6 +49,8 @@ namespace MenuGameState
                     LastGamePadStates[i] = CurrentGamePadStates[i];
                     CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
                 }
+                else
+                    LastGamePadStates[i] = CurrentGamePadStates[i] = new GamePadState();
 
                 if (CurrentGamePadStates[i].IsConnected)
                 {

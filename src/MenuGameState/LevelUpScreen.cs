@@ -169,15 +169,15 @@ namespace MenuGameState
             everyoneReady = true;
             for (int i = 0; i < 4; i++)
             {
-                // Every pad is polled, including empty slots, so a pad in an empty slot can clear
-                // ready with B and hold up the start.
+                // Every pad is polled, including empty slots; a pad in an empty slot stays ready,
+                // as B takes ready back only from a slot with a player.
                 gamePadState[i] = GamePad.GetState((PlayerIndex)i);
 
                 // A marks ready and B takes it back; comparing against the previous state makes
                 // each press act once, not every frame it is held.
                 if (gamePadState[i].IsButtonDown(Buttons.A) && oldGamePadState[i].IsButtonUp(Buttons.A))
                 { ready[i] = true; }
-                else if (gamePadState[i].IsButtonDown(Buttons.B) && oldGamePadState[i].IsButtonUp(Buttons.B))
+                else if (GameInfo.Instance.playingPlayers[i] != null && gamePadState[i].IsButtonDown(Buttons.B) && oldGamePadState[i].IsButtonUp(Buttons.B))
                 { ready[i] = false; }
 
                 if (ready[i] == false)

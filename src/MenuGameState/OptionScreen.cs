@@ -67,8 +67,9 @@ namespace MenuGameState
         /// </summary>
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            // manage input
-            ManageInput();
+            // manage input, only while this screen is on top and not leaving
+            if (IsActive)
+                ManageInput();
 
             // Input is handled before the base update, so a B press can queue the loading screen
             // in the same frame.

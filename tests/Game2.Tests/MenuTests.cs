@@ -185,8 +185,12 @@ namespace Game2.Tests
             game.Press(Buttons.Start, 1);
             Assert.IsType<ChoosePlayerScreen>(game.Top);
 
-            game.Press(Buttons.Start, 0);
+            // Start still held when the difficulty screen opens chooses nothing there.
+            VirtualGamePad.Pad(0).Press(Buttons.Start);
             game.Until(() => game.Top is ChooseDifficultyScreen);
+            game.Frames(30);
+            Assert.IsType<ChooseDifficultyScreen>(game.Top);
+            VirtualGamePad.Pad(0).Release(Buttons.Start);
             game.Press(Buttons.A, 0);
             game.Until(() => game.Top is GameplayScreen);
             Assert.Equal(new PlayerIndex?[] { PlayerIndex.One, null, PlayerIndex.Three, null }, GameInfo.Instance.playingPlayers);
