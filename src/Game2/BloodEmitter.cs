@@ -77,7 +77,7 @@ namespace Game2
         {
             float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            if (Start1)
+            if (IsStarted)
             {
                 // going through the list backwards because we may remove items from the list
                 for (int i = particles.Count - 1; i >= 0; i--)
@@ -110,7 +110,7 @@ namespace Game2
 
         public override void Draw()
         {
-            if (Start1)
+            if (IsStarted)
             {
                 for (int i = 0; i < particles.Count; i++)
                 {

@@ -28,10 +28,9 @@ namespace Game2
 
         #region Properties
         /// <summary>
-        /// Reads the flag set by Start and Stop; the name differs from Start() because a property
-        /// and a method cannot share one name.
+        /// Reads the flag set by Start and Stop.
         /// </summary>
-        public bool Start1
+        public bool IsStarted
         {
             get { return start; }
         }

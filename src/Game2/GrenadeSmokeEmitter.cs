@@ -72,7 +72,7 @@ namespace Game2
         public override void Update(GameTime gameTime)
         {
             float ellapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            if (Start1)
+            if (IsStarted)
             {
                 timer+=(float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (timer>speed)

@@ -104,7 +104,7 @@ namespace Game2
         {
             float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            if (Start1)
+            if (IsStarted)
             {
                 timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 // With speed 150, one particle appears roughly every 150 ms, whatever the frame

@@ -102,7 +102,7 @@ namespace Game2
         {
             float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            if (Start1)
+            if (IsStarted)
             {
                 for (int i = 0; i < particles.Count; i++)
                 {
@@ -137,7 +137,7 @@ namespace Game2
         /// </summary>
         public override void Draw()
         {
-            if (Start1)
+            if (IsStarted)
             {
                 for (int i = 0; i < particles.Count; i++)
                 {

@@ -76,7 +76,7 @@ namespace Game2
 
         public override void Update(GameTime gameTime)
         {
-            if (Start1)
+            if (IsStarted)
             {
                 timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 // Any frame longer than 1 ms adds exactly one particle, so the spawn rate follows

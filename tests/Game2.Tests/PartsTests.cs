@@ -42,7 +42,7 @@ namespace Game2.Tests
             // The blood emitter lives half a second, then stops itself.
             game.Frames(30);
             Assert.Empty(particles);
-            Assert.False(blood.Start1);
+            Assert.False(blood.IsStarted);
 
             // Moving them or changing their life reaches every particle there is, however many
             // bursts were added or have gone.

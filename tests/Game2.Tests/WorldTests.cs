@@ -595,7 +595,7 @@ namespace Game2.Tests
             List<float> hits = Hits(gunner, 10);
             Assert.Equal(10, hits.Count);
             Assert.All(hits, h => Assert.Equal(1f, h));
-            Assert.True(ParticleManager.Instance.sparkEmitter.Start1);
+            Assert.True(ParticleManager.Instance.sparkEmitter.IsStarted);
             Assert.Equal(gunner.geom.position, LastParticle(ParticleManager.Instance.sparkEmitter), new Near(5));
 
             MoveTo(level, 45 * 64);
@@ -637,7 +637,7 @@ namespace Game2.Tests
                     hit.Update(frame);
                     game.Frames(1);
                 }
-                Assert.True(ParticleManager.Instance.bloodEmitter.Start1);
+                Assert.True(ParticleManager.Instance.bloodEmitter.IsStarted);
                 Assert.Equal(hit.geom.position, LastParticle(ParticleManager.Instance.bloodEmitter), new Near(5));
             }
             finally
