@@ -344,16 +344,16 @@ namespace Game2
         //Parameters
         //Vector2 linePt1
         //Vector2 linePt2
-        //Vector2 cicrlePos
+        //Vector2 circlePos
         //Float radius
         //Return Type : bool
         //Permet de verifier si le cercle collisione avec la ligne en tenant compte de son radius
-        private bool VerifyLineCircleCollision(Vector2 linePt1, Vector2 linePt2, Vector2 cicrlePos, float radius)
+        private bool VerifyLineCircleCollision(Vector2 linePt1, Vector2 linePt2, Vector2 circlePos, float radius)
         {
             // The segment endpoints are made relative to the circle centre, so the circle sits at
             // the origin.
-            Vector2 d = linePt1 - cicrlePos;
-            Vector2 f = linePt2 - cicrlePos;
+            Vector2 d = linePt1 - circlePos;
+            Vector2 f = linePt2 - circlePos;
 
             Vector2 direction = f - d;
 
