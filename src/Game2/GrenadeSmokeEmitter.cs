@@ -58,12 +58,12 @@ namespace Game2
             Vector2 direction = -Vector2.Normalize(RandomVector((int)x1, (int)x2, (int)y1, (int)y2));
             particles.Add(new Particle(lifeTime, position, direction, random.Next(360), Color.White, 1));
             // Spin is taken in thousandths of a radian up to 2π, so it is any angle in that range.
-            float sineAngle = MathHelper.TwoPi * 1000;
+            float twoPi = MathHelper.TwoPi * 1000;
 
             // k points at the particle just added. It relies on k matching particles.Count - 1,
             // and is resynced when particles are removed.
             particles[k].Age = 0;
-            particles[k].Rotation = random.Next((int)sineAngle) / 1000f;
+            particles[k].Rotation = random.Next((int)twoPi) / 1000f;
             particles[k].Velocity = direction;
             particles[k].Velocity *= random.Next(MaxRadius);
             k++;
@@ -71,7 +71,7 @@ namespace Game2
 
         public override void Update(GameTime gameTime)
         {
-            float ellapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (IsStarted)
             {
                 timer+=(float)gameTime.ElapsedGameTime.TotalMilliseconds;
@@ -90,9 +90,9 @@ namespace Game2
                 {
                     for (int j = 0; j < modifiers.Count; j++)
                     {
-                        modifiers[j].Update(particles[i], ellapsed);
+                        modifiers[j].Update(particles[i], elapsed);
                     }
-                    particles[i].Update(ellapsed,0.2f);
+                    particles[i].Update(elapsed,0.2f);
                 }
 
                 else
