@@ -9,9 +9,9 @@ namespace Game2
     public class Animation
     {
         /// <summary>
-        /// collum number.
+        /// column number.
         /// </summary>
-        public int numcoll;
+        public int numcol;
 
         /// <summary>
         /// The rows number.
@@ -65,20 +65,20 @@ namespace Game2
         /// <param name="nbOfFrames">The number of frames.</param>
         /// <param name="frameTime">The time between frames.</param>
         /// <param name="isLooping">If true, loop mode is activated.</param>
-        /// <param name="numColl">The number of column.</param>
+        /// <param name="numCol">The number of column.</param>
         /// <param name="numRow">The number of row.</param>
-        public Animation(Texture2D texture, int nbOfFrames, float frameTime, bool isLooping, int numColl, int numRow)
+        public Animation(Texture2D texture, int nbOfFrames, float frameTime, bool isLooping, int numCol, int numRow)
         {
             this.texture = texture;
             this.nbOfFrames = nbOfFrames;
             this.frameTime = frameTime;
             this.isLooping = isLooping;
-            this.numcoll = numColl;
+            this.numcol = numCol;
             this.numrow = numRow;
 
             // Frame size is the sheet size divided by the grid using integer division. A 1000 px
             // sheet with 4 columns gives 250 px frames.
-            this.frameWidth = texture.Width / this.numcoll;
+            this.frameWidth = texture.Width / this.numcol;
             this.frameHeight = texture.Height / this.numrow;
         }
 

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Input;
 namespace Game2
 {
     /// <summary>
-    /// Plays sprite-sheet animations laid out in rows of numcoll frames.
+    /// Plays sprite-sheet animations laid out in rows of numcol frames.
     /// </summary>
     public class AnimationPlayer
     {
@@ -42,9 +42,9 @@ namespace Game2
                 return;
 
             frameIndex = 0;
-            // Frame to cell: column = index % numcoll, row = index / numcoll. For example, with
-            // numcoll 4, frame 6 is column 2, row 1.
-            source = new Rectangle((frameIndex % animation.numcoll) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcoll)) * animation.FrameHeight, animation.FrameWidth, animation.FrameHeight);
+            // Frame to cell: column = index % numcol, row = index / numcol. For example, with
+            // numcol 4, frame 6 is column 2, row 1.
+            source = new Rectangle((frameIndex % animation.numcol) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcol)) * animation.FrameHeight, animation.FrameWidth, animation.FrameHeight);
             isPlaying = true;
             animation.isFinished = false;
             this.animation = animation;
@@ -60,7 +60,7 @@ namespace Game2
             animation.isFinished = false;
             frameIndex = frame;
             // Skips the top 2 pixels of the cell, unlike the other overload.
-            source = new Rectangle((frameIndex % animation.numcoll) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcoll)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight - 2);
+            source = new Rectangle((frameIndex % animation.numcol) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcol)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight - 2);
             isPlaying = true;
             this.animation = animation;
             animation.isFinished = false;
@@ -115,7 +115,7 @@ namespace Game2
                 }
 
                 // Rows are offset by 2 pixels, matching the second PlayAnimation overload.
-                source = new Rectangle((frameIndex % animation.numcoll) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcoll)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight - 2);
+                source = new Rectangle((frameIndex % animation.numcol) * (animation.FrameWidth), (int)Math.Floor((double)(frameIndex / animation.numcol)) * animation.FrameHeight + 2, animation.FrameWidth, animation.FrameHeight - 2);
             }
         }
 
