@@ -50,50 +50,50 @@ namespace Game2
             Gravity gravity = new Gravity(70);
             Wind wind = new Wind(5); 
 
-            Texture2D tex = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/SniperSpecial");
-            sniperSpecialEmitter = new SniperSpecialEmitter(tex, Vector2.Zero, 0.4f, 1);
+            Texture2D sniperSpecialTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/SniperSpecial");
+            sniperSpecialEmitter = new SniperSpecialEmitter(sniperSpecialTexture, Vector2.Zero, 0.4f, 1);
 
-            Texture2D tex7 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/BloodParticle");
-            bloodEmitter = new BloodEmitter(tex7, Vector2.Zero, 0.5f, 3, 30, Color.White, 1.0f);
+            Texture2D bloodTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/BloodParticle");
+            bloodEmitter = new BloodEmitter(bloodTexture, Vector2.Zero, 0.5f, 3, 30, Color.White, 1.0f);
             bloodEmitter.Modifiers.Add(gravity);
 
-            Texture2D tex11 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/sparkParticle");
-            sparkEmitter = new BloodEmitter(tex11, Vector2.Zero, 0.3f, 3, 160, Color.White, 1.0f);
+            Texture2D sparkTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/sparkParticle");
+            sparkEmitter = new BloodEmitter(sparkTexture, Vector2.Zero, 0.3f, 3, 160, Color.White, 1.0f);
 
-            Texture2D tex12 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/LaserParticle");
-            sparkLaserEmitter = new BloodEmitter(tex12, Vector2.Zero, 0.2f, 3, 360, Color.White, 1.0f);
+            Texture2D laserTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/LaserParticle");
+            sparkLaserEmitter = new BloodEmitter(laserTexture, Vector2.Zero, 0.2f, 3, 360, Color.White, 1.0f);
             
-            Texture2D tex13 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/GrenadeSmoke");
-            grenadeSmokeEmitter = new GrenadeSmokeEmitter(tex13, Vector2.Zero, 1f, 20);
+            Texture2D grenadeSmokeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/GrenadeSmoke");
+            grenadeSmokeEmitter = new GrenadeSmokeEmitter(grenadeSmokeTexture, Vector2.Zero, 1f, 20);
 
-            Texture2D tex15 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/medicSmoke");
-            medicEmitter = new GrenadeSmokeEmitter(tex15, Vector2.Zero, 0.5f, 40);
+            Texture2D medicSmokeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/medicSmoke");
+            medicEmitter = new GrenadeSmokeEmitter(medicSmokeTexture, Vector2.Zero, 0.5f, 40);
 
-            Texture2D tex14 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/HealParticle");
-            healEmitter = new BloodEmitter(tex14, Vector2.Zero, 1f, 1, 50, Color.White, 1.0f);
+            Texture2D healTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/HealParticle");
+            healEmitter = new BloodEmitter(healTexture, Vector2.Zero, 1f, 1, 50, Color.White, 1.0f);
 
             
             // Emitters for level 3 and for levels 2 and 8 are created only on those levels and
             // stay null otherwise, so Update and Draw must test the same level numbers.
             if (GameInfo.Instance.level == 3)
             {
-                Texture2D tex16 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/SpawnerSmoke");
-                spawnerSmokeEmitter = new BloodEmitter(tex16, Vector2.Zero, 2f, 3, 10, Color.White, 1.0f);
+                Texture2D spawnerSmokeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/SpawnerSmoke");
+                spawnerSmokeEmitter = new BloodEmitter(spawnerSmokeTexture, Vector2.Zero, 2f, 3, 10, Color.White, 1.0f);
 
-                Texture2D tex17 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/smoke");
-                helicoSmokeEmitter1 = new HelicoSmokeEmitter(tex17, Vector2.Zero, 2f, 200); 
-                helicoSmokeEmitter2 = new HelicoSmokeEmitter(tex17, Vector2.Zero, 2f, 200); 
+                Texture2D helicoSmokeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/smoke");
+                helicoSmokeEmitter1 = new HelicoSmokeEmitter(helicoSmokeTexture, Vector2.Zero, 2f, 200); 
+                helicoSmokeEmitter2 = new HelicoSmokeEmitter(helicoSmokeTexture, Vector2.Zero, 2f, 200); 
             }
             else if (GameInfo.Instance.level == 2 || GameInfo.Instance.level == 8)
             {
-                Texture2D tex18 = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/smoke2");
-                crusherSmokeEmitter1 = new SmokeEmitter(tex18, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
+                Texture2D crusherSmokeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Particles/smoke2");
+                crusherSmokeEmitter1 = new SmokeEmitter(crusherSmokeTexture, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
 
-                crusherSmokeEmitter2 = new SmokeEmitter(tex18, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
+                crusherSmokeEmitter2 = new SmokeEmitter(crusherSmokeTexture, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
 
-                crusherSmokeEmitter3 = new SmokeEmitter(tex18, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
+                crusherSmokeEmitter3 = new SmokeEmitter(crusherSmokeTexture, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
 
-                crusherSmokeEmitter4 = new SmokeEmitter(tex18, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
+                crusherSmokeEmitter4 = new SmokeEmitter(crusherSmokeTexture, Vector2.Zero, 1f, 15, 160, Color.White, 0.2f);
             }
            
             
