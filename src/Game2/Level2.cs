@@ -96,7 +96,7 @@ namespace Game2{
 				}
 
 				int nbOfPlayerDead = 0;
-				bool gameIsOver = true;
+				bool bossReached = true;
 
 				// Assume failure until some player still has life.
 				failed = true;
@@ -104,7 +104,7 @@ namespace Game2{
 					if (playerList [i] != null) {
 						// The boss wakes only when no living player is left before x 18000.
 						if (playerList [i].IsAlive && playerList [i].geom.position.X < 18000f) {
-							gameIsOver = false;
+							bossReached = false;
 						}
 
 						// Invisible left wall at x 270.
@@ -126,22 +126,22 @@ namespace Game2{
 				if (!monkeyActivated) {
 					// nbOfPlayerDead is never incremented here, so this test only needs at least
 					// one player.
-					if (gameIsOver && nbOfPlayer > nbOfPlayerDead) {
+					if (bossReached && nbOfPlayer > nbOfPlayerDead) {
 						monkeyActivated = true;
 						monkey.Activate2 ();
 					} 
 				}
-				bool boss = true;
+				bool bossDefeated = true;
 				// Level completes whenever the monkey is not alive, so it must be alive from
 				// construction.
 				if (monkey.alive) {
-					boss = false;
+					bossDefeated = false;
 				}
 				monkey.Update (gameTime);
 
 
 
-				if (boss) {
+				if (bossDefeated) {
 					GameInfo.Instance.levelCompleted = true;
 				}
 			}
