@@ -68,13 +68,13 @@ namespace Game2
         public void PlaySound(SoundInMenu sound)
         {
             // The Ambiance case uses the music volume, and every other case uses the sound volume.
-            float soundVolume = GameInfo.Instance.musicVolume;
+            float musicVolume = GameInfo.Instance.musicVolume;
 
             if (initialized)
             switch (sound)
             {
                 case SoundInMenu.Ambiance:
-                    ambianceInstance.Volume = (float)Math.Round(soundVolume, 1);
+                    ambianceInstance.Volume = (float)Math.Round(musicVolume, 1);
                     ambianceInstance.Play();
                     break;
 
