@@ -24,8 +24,8 @@ class BridgeTrigger : DrawableComponent, ITrigger {
 			new Vector2 (64 * x, 48 * y),
 			new Vector2 (0, texture.Height / 2));
 		geom.OnCollision += OnCollision;
-		geom.collisionCategory = 8;
-		geom.CollidesWith.Add (1);
+		geom.collisionCategory = Category.BridgeTrigger;
+		geom.CollidesWith.Add (Category.PlayerBullet);
 		geom.name = "bridgetrigger";
 		geom.Active = true;
 	}

@@ -27,10 +27,10 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(50,50));
             geom.tag = this;
-            geom.collisionCategory = 11;
-            // Hits categories 0 and 6; its collision handler does nothing itself.
-            geom.CollidesWith.Add(0);
-            geom.CollidesWith.Add(6);
+            geom.collisionCategory = Category.Crusher;
+            // Hits players and enemies; its collision handler does nothing itself.
+            geom.CollidesWith.Add(Category.Player);
+            geom.CollidesWith.Add(Category.Enemy);
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;
             geom.Active = false;

@@ -47,9 +47,9 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPosition);
             geom.OnCollision += OnCollision;
 
-            geom.collisionCategory = 7;
+            geom.collisionCategory = Category.Explosive;
             geom.CollidesWith.Add(Category.Player);
-            geom.team = 9;
+            geom.team = Team.Neutral;
 
             geom.scale = 1;
 

@@ -25,14 +25,14 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPosition);
 
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
-            geom.collisionCategory = 9;
+            geom.collisionCategory = Category.Pic;
             geom.scale = 1.0f;
             geom.name = "pic";
 
-            // Collides only with categories 0, 5 and 6.
-            geom.CollidesWith.Add(0);
-            geom.CollidesWith.Add(5);
-            geom.CollidesWith.Add(6);
+            // Collides only with players, helicopter spawners and enemies.
+            geom.CollidesWith.Add(Category.Player);
+            geom.CollidesWith.Add(Category.HelicoSpawner);
+            geom.CollidesWith.Add(Category.Enemy);
 
             scale = 1f;
             geom.Active = true;
