@@ -26,7 +26,7 @@ class BridgeTrigger : DrawableComponent, ITrigger {
 		geom.OnCollision += OnCollision;
 		geom.collisionCategory = Category.BridgeTrigger;
 		geom.CollidesWith.Add (Category.PlayerBullet);
-		geom.name = "bridgetrigger";
+		geom.name = GeomName.BridgeTrigger;
 		geom.Active = true;
 	}
 
@@ -48,14 +48,14 @@ class BridgeTrigger : DrawableComponent, ITrigger {
 
 	private void OnCollision (Geom geom1, Geom geom2) {
 
-		if (geom2.name == "playerbullet") {
+		if (geom2.name == GeomName.PlayerBullet) {
 			ParticleManager.Instance.sparkEmitter.Reset (geom2.position, Vector2.Zero);
 			ParticleManager.Instance.sparkEmitter.Start ();
 
 			// Assumes every geom named "playerbullet" carries a Bullet in its tag.
 			life -= ((Bullet)(geom2.tag)).damage;
 			SoundManagerInGame.Instance.PlaySound (SoundInGame.BulletImpactRobot);
-		} else if (geom2.name == "barrel") {
+		} else if (geom2.name == GeomName.Barrel) {
 
 			Vector2 delta = geom2.position - geom1.position;
 			float distance = delta.Length ();

@@ -31,7 +31,7 @@ namespace Game2
             // Hits players and enemies; its collision handler does nothing itself.
             geom.CollidesWith.Add(Category.Player);
             geom.CollidesWith.Add(Category.Enemy);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
 

@@ -52,7 +52,7 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "player")
+            if (geom2.name == GeomName.Player)
             {
                 Player player = (Player)geom2.tag;
                 player.life -= damage;

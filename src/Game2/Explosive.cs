@@ -53,7 +53,7 @@ namespace Game2
 
             geom.scale = 1;
 
-            geom.name = "barrel";
+            geom.name = GeomName.Barrel;
 
             scale = 1.0f;
             geom.Active = true;
@@ -150,7 +150,7 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (isExploded == false && geom2.name == "playerbullet")
+            if (isExploded == false && geom2.name == GeomName.PlayerBullet)
             {
                 isExploded = true;
                 Explode();

@@ -251,7 +251,7 @@ namespace Game2
                     return false;
 
                 // cas du raycasting(si l'une des 2 geom est une ligne)
-                if (geomList[i].isLine && geomList[j].name == "enemybullet")
+                if (geomList[i].isLine && geomList[j].name == GeomName.EnemyBullet)
                 {
                     // si les coordonnees du missile coincident avec celles de la ligne
                     if (VerifyLinePointCollision(geomList[i].linePt1, geomList[i].linePt2, new Vector2(geomList[j].position.X + geomList[j].origin.X, geomList[j].position.Y + geomList[j].origin.Y)))
@@ -260,7 +260,7 @@ namespace Game2
                         return true;
                     }
                 }
-                else if (geomList[j].isLine && geomList[i].name == "enemybullet")
+                else if (geomList[j].isLine && geomList[i].name == GeomName.EnemyBullet)
                 {
                     if (VerifyLinePointCollision(geomList[j].linePt1, geomList[j].linePt2, new Vector2(geomList[i].position.X + geomList[i].origin.X, geomList[i].position.Y + geomList[i].origin.Y)))
                     {

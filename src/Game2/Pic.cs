@@ -27,7 +27,7 @@ namespace Game2
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             geom.collisionCategory = Category.Pic;
             geom.scale = 1.0f;
-            geom.name = "pic";
+            geom.name = GeomName.Pic;
 
             // Collides only with players, helicopter spawners and enemies.
             geom.CollidesWith.Add(Category.Player);
@@ -125,7 +125,7 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 isFalling = true;
             }

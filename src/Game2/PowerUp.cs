@@ -99,7 +99,7 @@ namespace Game2
 			geom.collisionCategory = Category.PowerUp;
 			geom.CollidesWith.Add(Category.PlayerBullet);
 			geom.scale = 1.0f;
-			geom.name = "powerup";
+			geom.name = GeomName.PowerUp;
 			geom.Active = false;		
 		}
 
