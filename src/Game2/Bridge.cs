@@ -78,7 +78,7 @@ namespace Game2
 
                         // Tile coordinates become pixels with 64 by 48 tiles; the smoke appears
                         // under the first tile.
-                        ParticleManager.Instance.crusherSmokeEmitter1.Reset(new Vector2(Tiles[0].X * 64, (Tiles[0].Y + 1) * 48), Vector2.Zero);
+                        ParticleManager.Instance.crusherSmokeEmitter1.Reset(new Vector2(Tiles[0].X * Tile.Width, (Tiles[0].Y + 1) * Tile.Height), Vector2.Zero);
                         ParticleManager.Instance.crusherSmokeEmitter1.Start();
                     }
                 }
@@ -93,7 +93,7 @@ namespace Game2
             GameInfo.Instance.ScreenManager.SpriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, null, null, null, null, transfoMatrix);
             // The pivot is the corner past the last tile, so the sprite swings out from the far
             // end.
-            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(tex, new Vector2((Tiles[9].X + 1) * 64, (Tiles[9].Y + 1) * 48), null, Color.White,
+            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(tex, new Vector2((Tiles[9].X + 1) * Tile.Width, (Tiles[9].Y + 1) * Tile.Height), null, Color.White,
                     rotation, new Vector2(), 1f, SpriteEffects.None, 0);
 
             GameInfo.Instance.ScreenManager.SpriteBatch.End();

@@ -21,7 +21,7 @@ class BridgeTrigger : DrawableComponent, ITrigger {
 
 		geom = new Geom ();
 		geom.CreateRectangleGeom (texture, 
-			new Vector2 (64 * x, 48 * y),
+			new Vector2 (Tile.Width * x, Tile.Height * y),
 			new Vector2 (0, texture.Height / 2));
 		geom.OnCollision += OnCollision;
 		geom.collisionCategory = Category.BridgeTrigger;

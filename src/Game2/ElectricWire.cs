@@ -25,7 +25,7 @@ namespace Game2
 
             // Centred on its tile of the 64 by 48 grid.
             geom = new Geom();
-            geom.CreateRectangleGeom(texture, new Vector2(x * 64 + 32, y * 48 + 24));
+            geom.CreateRectangleGeom(texture, new Vector2(x * Tile.Width + 32, y * Tile.Height + 24));
             geom.collisionCategory = Category.ElectricWire;
             geom.CollidesWith.Add(Category.Player);
             geom.name = "electricwire";

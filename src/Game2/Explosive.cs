@@ -35,7 +35,7 @@ namespace Game2
 
             // The sprite is shifted so its bottom lines up with the tile bottom. For a
             // 96-pixel-tall texture at y=2, this gives 96 - (48 - 48) = 96.
-            startPosition = new Vector2(x * 64, y * 48 - (texture.Height/2 - 48));
+            startPosition = new Vector2(x * Tile.Width, y * Tile.Height - (texture.Height/2 - Tile.Height));
 
             this.explosionScale = explosionScale;
             this.visualScale = visualScale;

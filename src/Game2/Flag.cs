@@ -22,7 +22,7 @@ namespace Game2
         /// </summary>
         public Flag(int x, int y)
         {
-            position = new Vector2(x * 64, y *48 +4);
+            position = new Vector2(x * Tile.Width, y *Tile.Height +4);
             tilePosition = new Vector2(x, y);
 
             animPlayer = new AnimationPlayer();

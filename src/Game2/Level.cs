@@ -205,16 +205,16 @@ namespace Game2
                     switch(GameInfo.Instance.playerType[i])
                     {
                         case Game2.PlayerType.GUNNER:
-                            playerList[i] = new Gunner(this, new Vector2(position.X * 64 + i * 64, position.Y * 48), i);
+                            playerList[i] = new Gunner(this, new Vector2(position.X * Tile.Width + i * Tile.Width, position.Y * Tile.Height), i);
                             break;
                         case Game2.PlayerType.MEDIC:
-                            playerList[i] = new Medic(this, new Vector2(position.X * 64 + i * 64, position.Y * 48), i);
+                            playerList[i] = new Medic(this, new Vector2(position.X * Tile.Width + i * Tile.Width, position.Y * Tile.Height), i);
                             break;
                         case Game2.PlayerType.SNIPER:
-                            playerList[i] = new Sniper(this, new Vector2(position.X * 64 + i * 64, position.Y * 48), i);
+                            playerList[i] = new Sniper(this, new Vector2(position.X * Tile.Width + i * Tile.Width, position.Y * Tile.Height), i);
                             break;
                         case Game2.PlayerType.DEFENDER:
-                            playerList[i] = new Defender(this, new Vector2(position.X * 64 + i * 64, position.Y * 48), i);
+                            playerList[i] = new Defender(this, new Vector2(position.X * Tile.Width + i * Tile.Width, position.Y * Tile.Height), i);
                             break;
                     }
 
@@ -557,7 +557,7 @@ namespace Game2
         public Rectangle GetBounds(int x, int y)
         {
             // Tiles are 64 pixels wide and 48 high, matching the spacing CreatePlayers uses.
-            return new Rectangle(x * 64, y * 48, 64, 48);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
 
        

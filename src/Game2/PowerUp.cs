@@ -217,10 +217,10 @@ namespace Game2
             Rectangle bounds = BoundingRectangle;
             // Tiles are 64 pixels wide and 48 pixels high. These divisors must match the level's
             // tile size.
-            int leftTile = (int)Math.Floor((double)bounds.Left / 64);
-            int rightTile = (int)Math.Ceiling((double)bounds.Right / 64) - 1;
-            int topTile = (int)Math.Floor((double)bounds.Top / 48);
-            int bottomTile = (int)Math.Ceiling((double)bounds.Bottom / 48) - 1;
+            int leftTile = (int)Math.Floor((double)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling((double)bounds.Right / Tile.Width) - 1;
+            int topTile = (int)Math.Floor((double)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling((double)bounds.Bottom / Tile.Height) - 1;
 
             // Reset flag to search for ground collision.
             isOnGround = false;

@@ -535,7 +535,7 @@ namespace Game2
         {
             // Tiles are 64 pixels wide and 48 high. Cell (3, 2) covers x 192 to 255 and y 96 to
             // 143.
-            return new Rectangle(x * 64, y * 48, 64, 48);
+            return new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Game2
                     {
                         playerList[i].geom.position.X = 270;
                     }
-                    else if (playerList[i].geom.position.X > (16384 - 64 * 4))
+                    else if (playerList[i].geom.position.X > (16384 - Tile.Width * 4))
                     {
                         completed = true;
                     }
