@@ -19,7 +19,7 @@ namespace Game2
 
             // The tile grid is 64 by 48; the Y offset shifts the sprite by 96 minus half its
             // height from the tile row.
-            startPosition = new Vector2((x * Tile.Width), (((float)y * Tile.Height) - (float)(texture.Height / 2 - 96)));
+            startPosition = new Vector2((x * Tile.Width), ((y * Tile.Height) - (texture.Height / 2 - 96)));
 
             geom = new Geom();
             geom.CreateRectangleGeom(texture, startPosition);
