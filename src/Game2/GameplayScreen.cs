@@ -185,8 +185,7 @@ namespace Game2
                 // loadCreditScreen makes sure this happens only once while the button is held.
                 if (GameInfo.Instance.showFinalScreen)
                 {
-                    GamePadState controllerGamePadState = GamePad.GetState((PlayerIndex)i);
-                    if (controllerGamePadState.IsButtonDown(Buttons.Start) || GamePad.GetState((PlayerIndex)i).IsButtonDown(Buttons.A))
+                    if (GamePad.GetState((PlayerIndex)i).IsButtonDown(Buttons.Start) || GamePad.GetState((PlayerIndex)i).IsButtonDown(Buttons.A))
                     {
                         if (!loadCreditScreen)
                         {

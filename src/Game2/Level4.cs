@@ -100,7 +100,7 @@ namespace Game2
             if (nbOfAlivePlayers != 0)
             {
                 averagePosition /= nbOfAlivePlayers;
-                Camera.Instance.Update(gameTime, new Vector2(averagePosition.X, averagePosition.Y));
+                Camera.Instance.Update(gameTime, averagePosition);
             }
         }
 

@@ -60,9 +60,8 @@ namespace Game2
 
         public void SetMusic()
         {
-            double volume = GameInfo.Instance.musicVolume;
             // Volume is rounded to one decimal place. For example, 0.46 becomes 0.5.
-            ambianceInstance.Volume = (float)Math.Round(volume, 1);
+            ambianceInstance.Volume = (float)Math.Round(GameInfo.Instance.musicVolume, 1);
         }
 
         public void PlaySound(SoundInMenu sound)
