@@ -58,12 +58,12 @@ namespace Game2
             Vector2 direction = -Vector2.Normalize(RandomVector((int)x1, (int)x2, (int)y1, (int)y2));
             particles.Add(new Particle(lifeTime, position, direction, random.Next(360), Color.White, 1));
             // Spin is taken in thousandths of a radian up to 2π, so it is any angle in that range.
-            float twoPi = MathHelper.TwoPi * 1000;
+            float twoPiInThousandths = MathHelper.TwoPi * 1000;
 
             // k points at the particle just added. It relies on k matching particles.Count - 1,
             // and is resynced when particles are removed.
             particles[k].Age = 0;
-            particles[k].Rotation = random.Next((int)twoPi) / 1000f;
+            particles[k].Rotation = random.Next((int)twoPiInThousandths) / 1000f;
             particles[k].Velocity = direction;
             particles[k].Velocity *= random.Next(MaxRadius);
             k++;
