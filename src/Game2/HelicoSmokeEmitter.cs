@@ -87,11 +87,11 @@ namespace Game2
             particles.Add(new Particle(lifeTime, position, orientation,
                 random.Next(360), Color.White, 1));
 
-            float TwoPI = MathHelper.TwoPi * 1000;
+            float twoPiInThousandths = MathHelper.TwoPi * 1000;
 
             particles[k].Age = 0;
             // Thousandths of a radian, so the rotation is any angle from 0 to 2π.
-            particles[k].Rotation = random.Next((int)TwoPI) / 1000f;
+            particles[k].Rotation = random.Next((int)twoPiInThousandths) / 1000f;
             particles[k].Velocity = orientation;
             // Radius
             particles[k].Velocity *= random.Next(MaxRadius);
