@@ -10,7 +10,7 @@ namespace MenuGameState
     {
         #region Properties
         public Microsoft.Xna.Framework.Content.ContentManager menuContent;
-        TimeSpan transistionOnTime = TimeSpan.Zero;
+        TimeSpan transitionOnTime = TimeSpan.Zero;
         TimeSpan transitionOffTime = TimeSpan.Zero;
         /// <summary>
         /// Starts at 1 so that a new screen fades in from invisible.
@@ -31,8 +31,8 @@ namespace MenuGameState
 
         public TimeSpan TransitionOnTime
         {
-            get { return this.transistionOnTime; }
-            protected set { this.transistionOnTime = value; }
+            get { return this.transitionOnTime; }
+            protected set { this.transitionOnTime = value; }
         }
 
         public TimeSpan TransitionOffTime
@@ -130,7 +130,7 @@ namespace MenuGameState
             }
             else
             {
-                if (this.UpdateTransition(gameTime, this.transistionOnTime, -1))
+                if (this.UpdateTransition(gameTime, this.transitionOnTime, -1))
                 {
                     // Still busy transitioning.
                     this.screenState = ScreenState.TransitionOn;
