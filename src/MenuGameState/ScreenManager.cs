@@ -16,7 +16,7 @@ namespace MenuGameState
         SpriteFont menuFont, menuFont2, menuFont3, menuFont4, menuFont5, objectiveFont, teamFont,
                    loadingFont, timerScreen, hudFont;
 
-        Texture2D blankTextre;
+        Texture2D blankTexture;
 
         /// <summary>
         /// Order matters: index 0 is the bottom screen, and Draw walks it front to back so later
@@ -129,7 +129,7 @@ namespace MenuGameState
             teamFont = content.Load<SpriteFont>("Font/teamfont");
             loadingFont = content.Load<SpriteFont>("Font/loadingfont");
             timerScreen = content.Load<SpriteFont>("Font/timerscreen");
-            blankTextre = content.Load<Texture2D>("Menu/blank");
+            blankTexture = content.Load<Texture2D>("Menu/blank");
             // Loads screens that were added before the graphics device was ready.
             foreach (GameScreen screen in screens)
             {
@@ -250,7 +250,7 @@ namespace MenuGameState
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(blankTextre,
+            spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
                              new Color((byte)0, (byte)0, (byte)0, (byte)alpha));
 
