@@ -55,7 +55,7 @@ namespace MenuGameState
         /// <summary>
         /// Updates the menu entry.
         /// </summary>
-        public void Update(MenuScreen sreen, bool isSelected, GameTime gameTime)
+        public void Update(MenuScreen screen, bool isSelected, GameTime gameTime)
         {
         }
 
