@@ -161,7 +161,7 @@ namespace MenuGameState
                     // the > 0 and < 1 guards would allow one more step past the range.
                     GameInfo.Instance.soundVolume -= 0.1f;
                     VerifyVolume();
-                    GameInfo.Instance.soundVolume = (float)(Math.Round((double)(GameInfo.Instance.soundVolume), 1));
+                    GameInfo.Instance.soundVolume = (float)Math.Round(GameInfo.Instance.soundVolume, 1);
                     SoundManagerMenu.Instance.PlaySound(SoundInMenu.SetSound);
                 }
                 else if (choice == 1 && GameInfo.Instance.musicVolume > 0)
@@ -171,7 +171,7 @@ namespace MenuGameState
                     // The music is updated from the value before rounding, and the stored value is
                     // rounded only afterwards.
                     SoundManagerMenu.Instance.SetMusic();
-                    GameInfo.Instance.musicVolume = (float)(Math.Round((double)(GameInfo.Instance.musicVolume), 1));
+                    GameInfo.Instance.musicVolume = (float)Math.Round(GameInfo.Instance.musicVolume, 1);
                 }
             }
             else if ((oldcontrollerGamePadState.IsButtonUp(Buttons.DPadRight) &&
@@ -183,7 +183,7 @@ namespace MenuGameState
                 {
                     GameInfo.Instance.soundVolume += 0.1f;
                     VerifyVolume();
-                    GameInfo.Instance.soundVolume = (float)(Math.Round((double)(GameInfo.Instance.soundVolume), 1));
+                    GameInfo.Instance.soundVolume = (float)Math.Round(GameInfo.Instance.soundVolume, 1);
                     SoundManagerMenu.Instance.PlaySound(SoundInMenu.SetSound);
                 }
                 else if (choice == 1 && GameInfo.Instance.musicVolume < 1)
@@ -191,7 +191,7 @@ namespace MenuGameState
                     GameInfo.Instance.musicVolume += 0.1f;
                     VerifyVolume();
                     SoundManagerMenu.Instance.SetMusic();
-                    GameInfo.Instance.musicVolume = (float)(Math.Round((double)(GameInfo.Instance.musicVolume), 1));
+                    GameInfo.Instance.musicVolume = (float)Math.Round(GameInfo.Instance.musicVolume, 1);
                 }
             }
 
@@ -204,7 +204,7 @@ namespace MenuGameState
                 {
                     GameInfo.Instance.soundVolume -= 0.1f;
                     VerifyVolume();
-                    GameInfo.Instance.soundVolume = (float)(Math.Round((double)(GameInfo.Instance.soundVolume), 1));
+                    GameInfo.Instance.soundVolume = (float)Math.Round(GameInfo.Instance.soundVolume, 1);
                     SoundManagerMenu.Instance.PlaySound(SoundInMenu.SetSound);
                 }
                 else if (choice == 1 && GameInfo.Instance.musicVolume > 0)
@@ -212,7 +212,7 @@ namespace MenuGameState
                     GameInfo.Instance.musicVolume -= 0.1f;
                     VerifyVolume();
                     SoundManagerMenu.Instance.SetMusic();
-                    GameInfo.Instance.musicVolume = (float)(Math.Round((double)(GameInfo.Instance.musicVolume), 1));
+                    GameInfo.Instance.musicVolume = (float)Math.Round(GameInfo.Instance.musicVolume, 1);
                 }
             }
 
@@ -224,7 +224,7 @@ namespace MenuGameState
                 {
                     GameInfo.Instance.soundVolume += 0.1f;
                     VerifyVolume();
-                    GameInfo.Instance.soundVolume = (float)(Math.Round((double)(GameInfo.Instance.soundVolume), 1));
+                    GameInfo.Instance.soundVolume = (float)Math.Round(GameInfo.Instance.soundVolume, 1);
                     SoundManagerMenu.Instance.PlaySound(SoundInMenu.SetSound);
                 }
                 else if (choice == 1 && GameInfo.Instance.musicVolume < 1)
@@ -232,7 +232,7 @@ namespace MenuGameState
                     GameInfo.Instance.musicVolume += 0.1f;
                     VerifyVolume();
                     SoundManagerMenu.Instance.SetMusic();
-                    GameInfo.Instance.musicVolume = (float)(Math.Round((double)(GameInfo.Instance.musicVolume), 1));
+                    GameInfo.Instance.musicVolume = (float)Math.Round(GameInfo.Instance.musicVolume, 1);
                 }
             }
         }
