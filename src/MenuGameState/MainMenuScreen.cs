@@ -41,7 +41,7 @@ namespace MenuGameState
             // A new game starts at level 1, whose start screen shows the controls.
             GameInfo.Instance.level = 1;
 
-            newGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(PressStartEntrySelected);
+            newGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(NewGameEntrySelected);
             optionMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(OptionEntrySelected);
             helpMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(HelpEntrySelected);
             creditMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(CreditsEntrySelected);
@@ -171,7 +171,7 @@ namespace MenuGameState
         }
 
 
-        void PressStartEntrySelected(object sender, PlayerIndexEventArgs e)
+        void NewGameEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             if (e.PlayerIndex == ControllingPlayer)
             {
