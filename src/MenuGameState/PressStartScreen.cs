@@ -20,10 +20,10 @@ namespace MenuGameState
             GameInfo.Instance.ScreenManager.AddScreen(new BackGroundScreen2(), null);
             // A single entry with empty text and no position; it exists only so the base menu's
             // select and cancel handling has something to fire.
-            MenuEntry singleplayerGameMenuEntry = new MenuEntry("", Vector2.Zero);
-            singleplayerGameMenuEntry.Selected += singleplayerGameMenuEntrySelected;
+            MenuEntry pressStartMenuEntry = new MenuEntry("", Vector2.Zero);
+            pressStartMenuEntry.Selected += PressStartMenuEntrySelected;
            
-            MenuEntries.Add(singleplayerGameMenuEntry);
+            MenuEntries.Add(pressStartMenuEntry);
             // Start the music
             SoundManagerMenu.Instance.Initialize();
 
@@ -34,7 +34,7 @@ namespace MenuGameState
             base.UnloadContent();
         }
 
-        void singleplayerGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void PressStartMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             SoundManagerMenu.Instance.PlaySound(SoundInMenu.select);
             LoadingScreen.Load(ScreenManager, false, e.PlayerIndex,
@@ -65,7 +65,7 @@ namespace MenuGameState
                 {
                     // Fires once per pad holding Start on this frame, so two pads pressing
                     // together trigger the load twice.
-                    singleplayerGameMenuEntrySelected(this, new PlayerIndexEventArgs((PlayerIndex)i));
+                    PressStartMenuEntrySelected(this, new PlayerIndexEventArgs((PlayerIndex)i));
                 }
             }
         }
