@@ -82,8 +82,8 @@ namespace MenuGameState
         public ChoosePlayerScreen(PlayerIndex? controllingPlayer)
         {
             this.controllingPlayer = controllingPlayer;
-            gamePadState = new GamePadState[4];
-            oldGamePadState = new GamePadState[4];
+            gamePadState = new GamePadState[InputState.MaxInputs];
+            oldGamePadState = new GamePadState[InputState.MaxInputs];
             this.TransitionOnTime = TimeSpan.FromSeconds(1.5);
             this.TransitionOffTime = TimeSpan.FromSeconds(0.5);
             playingPlayers = new PlayerIndex?[4];
@@ -149,7 +149,7 @@ namespace MenuGameState
             PlayerIndex player;
             // Pads are polled directly rather than through InputState, so the edge checks below
             // compare against oldGamePadState from the previous call.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
                 gamePadState[i] = GamePad.GetState((PlayerIndex)i);
 
             // Backing out is allowed only while the leading player has not joined; once joined,
@@ -178,7 +178,7 @@ namespace MenuGameState
                                    new ChooseDifficultyScreen(nbOfPlayer, playingPlayers, controllingPlayer.Value, playerType));
             }
             
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 //Si un joueur peut rejoindre la partie il appuie sur A
                 if (gamePadState[i].IsButtonDown(Buttons.A) && oldGamePadState[i].IsButtonUp(Buttons.A))

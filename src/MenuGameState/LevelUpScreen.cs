@@ -87,8 +87,8 @@ namespace MenuGameState
             TransitionOffTime = TimeSpan.FromSeconds(.5);
             
 
-            this.gamePadState = new GamePadState[4];
-            this.oldGamePadState = new GamePadState[4];
+            this.gamePadState = new GamePadState[InputState.MaxInputs];
+            this.oldGamePadState = new GamePadState[InputState.MaxInputs];
             this.choice = new int[4];
             scores = new int[4];
             ready = new bool[4];
@@ -167,7 +167,7 @@ namespace MenuGameState
         {
             // Recomputed on every input pass; any slot still not ready clears it below.
             everyoneReady = true;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 // Every pad is polled, including empty slots; a pad in an empty slot stays ready,
                 // as B takes ready back only from a slot with a player.

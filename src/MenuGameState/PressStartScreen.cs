@@ -59,7 +59,7 @@ namespace MenuGameState
         public override void HandleInput(InputState input)
         {
             base.HandleInput(input);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 if (input.CurrentGamePadStates[i].Buttons.Start == ButtonState.Pressed)
                 {
