@@ -90,9 +90,9 @@ namespace Game2
         public virtual void LoadContent()
         {
             geom.team = 2;
-            geom.CollidesWith.Add(0);
-            geom.CollidesWith.Add(1);
-            geom.CollidesWith.Add(9);
+            geom.CollidesWith.Add(Category.Player);
+            geom.CollidesWith.Add(Category.PlayerBullet);
+            geom.CollidesWith.Add(Category.Pic);
         }
 
         public virtual void Activate()

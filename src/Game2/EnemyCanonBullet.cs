@@ -31,7 +31,7 @@ namespace Game2
             geom.position = position;
             // The same name as the sniper round, so it is also tested against line geoms by point.
             geom.name = "enemybullet";
-            geom.collisionCategory = 3;
+            geom.collisionCategory = Category.EnemyBullet;
 
             SetEnemyCategories();
 

@@ -32,7 +32,7 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPos, new Vector2(0, -17));
 
             geom.tag = this;
-            geom.collisionCategory = 6;
+            geom.collisionCategory = Category.Enemy;
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;
 

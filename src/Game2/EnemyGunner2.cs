@@ -53,7 +53,7 @@ namespace Game2{
 			geom = new Geom ();
 			geom.CreateRectangleGeom (geomTexture, startPos, new Vector2 (0, 10));
 			geom.tag = this;
-			geom.collisionCategory = 6;
+			geom.collisionCategory = Category.Enemy;
 			geom.name = "EnemyRunner";
 			geom.OnCollision += OnCollision;
 			geom.Active = true;

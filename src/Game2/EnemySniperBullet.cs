@@ -36,7 +36,7 @@ namespace Game2
             geom.name = "enemybullet";
             // Other geoms must list category 3, or this bullet must list theirs, for a collision
             // to be checked.
-            geom.collisionCategory = 3;
+            geom.collisionCategory = Category.EnemyBullet;
 
             SetEnemyCategories();
 

@@ -25,7 +25,7 @@ namespace Game2
             geom.team = 0;
             geom.position = position;
             geom.name = "enemybullet";
-            geom.collisionCategory = 3; // Bullet
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
             // Created inactive so it waits in the pool until Reset fires it.

@@ -50,10 +50,10 @@ namespace Game2
             geom.CreateRectangleGeom(texture, Vector2.Zero, new Vector2(35 * side, -20f));
             geom.Scale(0.7f, 0.8f);
             geom.tag = this;
-            geom.collisionCategory = 5;
+            geom.collisionCategory = Category.HelicoSpawner;
 
-            // Collides only with category 0.
-            geom.CollidesWith.Add(0);
+            // Collides only with players.
+            geom.CollidesWith.Add(Category.Player);
 
             geom.name = "Enemy";
             geom.OnCollision += OnCollision;

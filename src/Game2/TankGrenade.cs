@@ -50,7 +50,7 @@ namespace Game2
             // GrenadeBullet ignores collisions with category 7.
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
-            geom.collisionCategory = 7;
+            geom.collisionCategory = Category.Explosive;
             geom.team = 9;
             geom.scale = 6;
             geom.name = "barrel";

@@ -24,7 +24,7 @@ namespace Game2
             geom.team = 0;
             geom.position = position;
             geom.name = "enemybullet";
-            geom.collisionCategory = 3; // Bullet
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
             // Starts inactive, ready in the pool.
