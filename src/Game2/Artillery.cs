@@ -42,7 +42,7 @@ namespace Game2
             geom.tag = this;
             // Registered as a platform, so it can be stood on as well as shot.
             geom.collisionCategory = (uint)Category.Platform;
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             active = true;
             ChangeState(new AttackState());
@@ -71,7 +71,7 @@ namespace Game2
         #region Event
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.BulletImpactRobot);
             }

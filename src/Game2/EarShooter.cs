@@ -63,7 +63,7 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
             geom.CollidesWith.Add(Category.Player);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
             weapon.Deactivate();
@@ -195,7 +195,7 @@ namespace Game2
         }
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Only player bullets do damage; their tag must be a Bullet.
                 life -= ((Bullet)geom2.tag).damage;

@@ -319,7 +319,7 @@ namespace Game2
         /// </summary>
         public void VerifyGenericCollisions(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 if (geom2.tag is SniperRifleBullet)
                 {
@@ -361,7 +361,7 @@ namespace Game2
                 }
                 hitSound = true;
             }
-            else if (geom2.name == "barrel")
+            else if (geom2.name == GeomName.Barrel)
             {
                 Vector2 distanceVector = geom2.position - geom1.position;
                 float distance = distanceVector.Length();
@@ -369,7 +369,7 @@ namespace Game2
                 // zero gives an infinite loss.
                 life -= 1 * (1 / distance) * 70;
             }
-            else if (geom2.name == "healinggunbullet")
+            else if (geom2.name == GeomName.HealingGunBullet)
             {
                 life += 1;
             }

@@ -30,7 +30,7 @@ namespace Game2
             //on met les positions a celles passees en param
             geom.position = position;
             // The same name as the sniper round, so it is also tested against line geoms by point.
-            geom.name = "enemybullet";
+            geom.name = GeomName.EnemyBullet;
             geom.collisionCategory = Category.EnemyBullet;
 
             SetEnemyCategories();

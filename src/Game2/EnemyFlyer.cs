@@ -33,7 +33,7 @@ namespace Game2
 
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
 
             active = true;

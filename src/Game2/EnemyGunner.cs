@@ -57,7 +57,7 @@ namespace Game2
 
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
-            geom.name = "EnemyRunner";
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += OnCollision;
             geom.Active = true;
 

@@ -54,7 +54,7 @@ namespace Game2{
 			geom.CreateRectangleGeom (geomTexture, startPos, new Vector2 (0, 10));
 			geom.tag = this;
 			geom.collisionCategory = Category.Enemy;
-			geom.name = "EnemyRunner";
+			geom.name = GeomName.EnemyRunner;
 			geom.OnCollision += OnCollision;
 			geom.Active = true;
 			active = true;

@@ -81,7 +81,7 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPos);
             geom.tag = this;
             geom.collisionCategory = (short)Category.Enemy;
-            geom.name = "EnemyRunner";
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += OnCollision;
             geom.Active = true;
             active = true;
@@ -259,7 +259,7 @@ namespace Game2
         /// </summary>
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet" && !hitSound)
+            if (geom2.name == GeomName.PlayerBullet && !hitSound)
             {
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.MonkeyHurt);
             }

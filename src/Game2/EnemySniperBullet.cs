@@ -33,7 +33,7 @@ namespace Game2
             geom.position = position;
             // PhysicManager matches this exact name to test the bullet's centre point against line
             // geoms.
-            geom.name = "enemybullet";
+            geom.name = GeomName.EnemyBullet;
             // Other geoms must list category 3, or this bullet must list theirs, for a collision
             // to be checked.
             geom.collisionCategory = Category.EnemyBullet;

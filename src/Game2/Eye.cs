@@ -61,7 +61,7 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = (int)Category.Enemy;
             geom.CollidesWith.Add((int)Category.Player);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
 
             // The eye cannot be hit until Activate is called.
@@ -195,7 +195,7 @@ namespace Game2
         private void OnCollision(Geom geom1, Geom geom2)
         {
             // Only player bullets deal damage; every other collision is ignored.
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 life -= ((Bullet)geom2.tag).damage;
 

@@ -24,7 +24,7 @@ namespace Game2
             // Team 0 and the enemy categories make it collide with players, not other enemies.
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
+            geom.name = GeomName.EnemyBullet;
             geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;

@@ -109,7 +109,7 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
             geom.CollidesWith.Add(Category.PlayerBullet);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             // The hull ignores hits until every add-on is dead, which turns it on in Update.
             geom.Active = false;
@@ -381,7 +381,7 @@ namespace Game2
         /// </summary>
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 life -= ((Bullet)geom2.tag).damage;
                 hit = true;

@@ -24,7 +24,7 @@ namespace Game2
             // string other collision handlers compare against.
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
+            geom.name = GeomName.EnemyBullet;
             geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;

@@ -40,7 +40,7 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
             geom.CollidesWith.Add(Category.Player);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
 
@@ -133,7 +133,7 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Assumes any geom named "playerbullet" has a Bullet as its tag.
                 life -= ((Bullet)geom2.tag).damage;

@@ -55,7 +55,7 @@ namespace Game2
             // Collides only with players.
             geom.CollidesWith.Add(Category.Player);
 
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
             random = new Random();
@@ -199,7 +199,7 @@ namespace Game2
 
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Only player bullets do damage. A geom tagged with something other than a Bullet
                 // would make this throw.

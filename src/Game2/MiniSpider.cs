@@ -80,7 +80,7 @@ namespace Game2
             this.geom.CreateRectangleGeom(GeomTexture, this.startPos, new Vector2(0, 13));
             this.geom.tag = this;
             this.geom.collisionCategory = Category.Enemy;
-            this.geom.name = "EnemyRunner";
+            this.geom.name = GeomName.EnemyRunner;
             this.geom.OnCollision += this.OnCollision;
             this.geom.Active = true;
             this.active = true;

@@ -236,7 +236,7 @@ namespace Game2
             this.miniSpiderSpawner.tag = this;
             this.miniSpiderSpawner.collisionCategory = Category.Enemy;
             this.miniSpiderSpawner.CollidesWith.Add(Category.Player);
-            this.miniSpiderSpawner.name = "Enemy";
+            this.miniSpiderSpawner.name = GeomName.Enemy;
             this.miniSpiderSpawner.OnCollision += this.OnCollision;
             // All three hit boxes stay inactive until the arrival walk ends, so the boss cannot be
             // hurt while it enters.
@@ -250,7 +250,7 @@ namespace Game2
             this.shieldLeft.tag = this;
             this.shieldLeft.collisionCategory = Category.Enemy;
             this.shieldLeft.CollidesWith.Add(Category.Player);
-            this.shieldLeft.name = "Enemy";
+            this.shieldLeft.name = GeomName.Enemy;
             // Both shields use OnCollision2, which plays hit effects but never lowers life.
             this.shieldLeft.OnCollision += this.OnCollision2;
             this.shieldLeft.Active = false;
@@ -261,7 +261,7 @@ namespace Game2
             this.shieldRight.tag = this;
             this.shieldRight.collisionCategory = Category.Enemy;
             this.shieldRight.CollidesWith.Add(Category.Player);
-            this.shieldRight.name = "Enemy";
+            this.shieldRight.name = GeomName.Enemy;
             this.shieldRight.OnCollision += this.OnCollision2;
             this.shieldRight.Active = false;
             this.shieldRight.position = this.position;
@@ -610,7 +610,7 @@ namespace Game2
         /// <param name="geom2">The second geom</param>
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Only the central spawner box takes bullet damage; the shields just deflect
                 // shots.
@@ -630,7 +630,7 @@ namespace Game2
         /// <param name="geom2">The second geom</param>
         private void OnCollision2(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 ParticleManager.Instance.sparkEmitter.Reset(geom2.position, Vector2.Zero);
                 ParticleManager.Instance.sparkEmitter.Start();

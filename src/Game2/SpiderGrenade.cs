@@ -47,7 +47,7 @@ namespace Game2
             // The explosion geom is scaled 6 times the sprite so it reaches enemies around the
             // blast.
             geom.scale = 6;
-            geom.name = "barrel";
+            geom.name = GeomName.Barrel;
             geom.Active = false;
         }
 

@@ -26,7 +26,7 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
+            geom.name = GeomName.EnemyBullet;
             geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
 

@@ -159,7 +159,7 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = (uint)Category.Enemy;
             geom.CollidesWith.Add((uint)Category.PlayerBullet);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             // Stays inactive until the intro ends, so player bullets cannot hurt the tank while it
             // rolls in.
@@ -496,7 +496,7 @@ namespace Game2
         /// </summary>
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
 
                 // Assumes every geom named "playerbullet" carries a Bullet in its tag.

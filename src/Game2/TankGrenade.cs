@@ -53,7 +53,7 @@ namespace Game2
             geom.collisionCategory = Category.Explosive;
             geom.team = 9;
             geom.scale = 6;
-            geom.name = "barrel";
+            geom.name = GeomName.Barrel;
             geom.Active = false;
         }
 
