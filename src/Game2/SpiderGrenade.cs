@@ -43,7 +43,7 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
             geom.collisionCategory = Category.EnemyBullet;
-            geom.team = 9;
+            geom.team = Team.Neutral;
             // The explosion geom is scaled 6 times the sprite so it reaches enemies around the
             // blast.
             geom.scale = 6;

@@ -51,7 +51,7 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, Vector2.Zero);
             geom.collisionCategory = Category.Explosive;
-            geom.team = 9;
+            geom.team = Team.Neutral;
             geom.scale = 6;
             geom.name = GeomName.Barrel;
             geom.Active = false;
