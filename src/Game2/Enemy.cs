@@ -58,7 +58,7 @@ namespace Game2
             map = level;
 
             // Grid coordinates become pixels with 64 by 48 cells.
-            startPos = new Vector2(x * 64, y * 48);
+            startPos = new Vector2(x * Tile.Width, y * Tile.Height);
 
             animationPlayer = new AnimationPlayer();
 

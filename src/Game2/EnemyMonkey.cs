@@ -161,10 +161,10 @@ namespace Game2
             // With 64-pixel-wide tiles, tileX is the column under the front edge. Subtracting side
             // and adding it back cancels out, so x = 130 gives column 2.
             float borderX = (geom.position.X + localBounds.Width / 2 * side);
-            int tileX = (int)Math.Floor(borderX / 64f) - side;
+            int tileX = (int)Math.Floor(borderX / Tile.Width) - side;
             // Tiles are 48 pixels high. tileY + 1 is the row below the feet, and tileY - 3 is
             // three rows above.
-            int tileY = (int)Math.Floor((geom.position.Y + geom.height/2) / 48f);
+            int tileY = (int)Math.Floor((geom.position.Y + geom.height/2) / Tile.Height);
             tileX += side;
 
             // random.Next(100) gives 0 to 99, and each call draws anew. A gap ahead jumps if the
