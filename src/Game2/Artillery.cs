@@ -41,7 +41,7 @@ namespace Game2
             geom.Scale(0.2f, 0.6f);
             geom.tag = this;
             // Registered as a platform, so it can be stood on as well as shot.
-            geom.collisionCategory = (uint)Category.Platform;
+            geom.collisionCategory = Category.Platform;
             geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             active = true;

@@ -80,7 +80,7 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, startPos);
             geom.tag = this;
-            geom.collisionCategory = (short)Category.Enemy;
+            geom.collisionCategory = Category.Enemy;
             geom.name = GeomName.EnemyRunner;
             geom.OnCollision += OnCollision;
             geom.Active = true;
@@ -170,12 +170,12 @@ namespace Game2
             // random.Next(100) gives 0 to 99, and each call draws anew. A gap ahead jumps if the
             // target is higher or on a 9% roll. Otherwise it jumps on 3% when the target is
             // higher, or on a 1% roll at any time.
-            if ((((int)map.GetCollision(tileX, tileY + 1) == (int)TileCollision.Passable) && (target.Y < geom.position.Y || random.Next(100) > 90))
+            if (((map.GetCollision(tileX, tileY + 1) == TileCollision.Passable) && (target.Y < geom.position.Y || random.Next(100) > 90))
                 || ((target.Y < geom.position.Y && random.Next(100) > 96)|| random.Next(100) > 98))
             {
 
                 // A jump is only started when the row three tiles up is passable.
-                if ((int)map.GetCollision(tileX, tileY - 3) == (int)TileCollision.Passable)
+                if (map.GetCollision(tileX, tileY - 3) == TileCollision.Passable)
                 {
                     isJumping = true;
                 }

@@ -45,7 +45,7 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(geomTex, startPos, new Vector2(0, 13));
             geom.tag = this;
-            geom.collisionCategory = (int)Category.Enemy;
+            geom.collisionCategory = Category.Enemy;
             // This name differs from the other enemies', so collision code can pick out runners.
             geom.name = GeomName.EnemyRunner;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);

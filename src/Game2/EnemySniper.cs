@@ -43,7 +43,7 @@ namespace Game2
             geom.CreateRectangleGeom(geomTex, new Vector2(startPos.X, startPos.Y - 18), new Vector2(0, 10));
             
             geom.tag = this;
-            geom.collisionCategory = (int)Category.Enemy;
+            geom.collisionCategory = Category.Enemy;
             geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             active = true;

@@ -59,8 +59,8 @@ namespace Game2
             geom.Scale(0.7f, 0.8f);
 
             geom.tag = this;
-            geom.collisionCategory = (int)Category.Enemy;
-            geom.CollidesWith.Add((int)Category.Player);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.Player);
             geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
 

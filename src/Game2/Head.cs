@@ -74,7 +74,7 @@ namespace Game2
             explosion[3] = new Explosion();
 
             random = new Random();
-            explosionInterval = (float)random.Next(100, 500);
+            explosionInterval = random.Next(100, 500);
 
             PathFactory.GetDifficulty();
         }
@@ -126,7 +126,7 @@ namespace Game2
                 if (explosionTimer > explosionInterval)
                 {
                     explosionTimer = 0;
-                    explosionInterval = (float)random.Next(100, 500);
+                    explosionInterval = random.Next(100, 500);
                     // Uses the first idle explosion out of 4. If all 4 are busy, this tick spawns
                     // nothing.
                     for (int i = 0; i < 4; i++)

@@ -116,7 +116,7 @@ namespace Game2
 
             float play = PathFactory.GetDifficulty();
             // Example: 2 players at difficulty 1 give 60 + 60 + 50 = 170 life.
-            life += GameInfo.Instance.numberOfPlayer * 30 + ((float)play * 50);
+            life += GameInfo.Instance.numberOfPlayer * 30 + (play * 50);
         }
         public void Activate()
         {
@@ -270,7 +270,7 @@ namespace Game2
                         // If no player is alive, nbOfPlayer is 0 and the division yields NaN
                         // components. The comparison below is then false, so the helicopter drifts
                         // left.
-                        targetPosition/=(float)nbOfPlayer;
+                        targetPosition/=nbOfPlayer;
                     }
                     else
                     {

@@ -44,9 +44,9 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(geomTex, Vector2.Zero);
             geom.tag = this;
-            geom.collisionCategory = (int)Category.Enemy;
-            geom.CollidesWith.Add((int)Category.Player);
-            geom.CollidesWith.Add((int)Category.Shield);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.Player);
+            geom.CollidesWith.Add(Category.Shield);
             geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             geom.Active = false;

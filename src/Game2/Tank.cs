@@ -157,8 +157,8 @@ namespace Game2
             // Spawns off to the right at X 19800; the intro drives it left to 19050.
             geom.CreateRectangleGeom(texture, new Vector2(19800, 642), new Vector2(20, 60));
             geom.tag = this;
-            geom.collisionCategory = (uint)Category.Enemy;
-            geom.CollidesWith.Add((uint)Category.PlayerBullet);
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.PlayerBullet);
             geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             // Stays inactive until the intro ends, so player bullets cannot hurt the tank while it
