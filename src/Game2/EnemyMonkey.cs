@@ -92,14 +92,14 @@ namespace Game2
         }
 
         /// <summary>
-        /// This override does nothing, so only Activate2 turns the enemy on and starts the boss
+        /// This override does nothing, so only ActivateBoss turns the enemy on and starts the boss
         /// music.
         /// </summary>
         public override void Activate()
         {
             return;
         }
-        public void Activate2()
+        public void ActivateBoss()
         {
             active = true;
             geom.Active = true;

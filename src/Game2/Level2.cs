@@ -128,7 +128,7 @@ namespace Game2{
 					// one player.
 					if (gameIsOver && nbOfPlayer > nbOfPlayerDead) {
 						monkeyActivated = true;
-						monkey.Activate2 ();
+						monkey.ActivateBoss ();
 					} 
 				}
 				bool boss = true;

@@ -664,7 +664,7 @@ namespace Game2.Tests
 
                 // The monkey's boss track, as when it wakes; its steps follow the sound setting.
                 EnemyMonkey monkey = Get<EnemyMonkey>(level, "monkey");
-                monkey.Activate2();
+                monkey.ActivateBoss();
                 SoundEffectInstance boss = Get<SoundEffectInstance>(sounds, "musicCurrentInstance");
                 Assert.NotSame(track, boss);
                 sounds.Update();
