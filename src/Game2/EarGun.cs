@@ -105,11 +105,11 @@ namespace Game2
                 timerShot = 0;
         }
 
-        public void Update2(GameTime gameTime, Vector2 playerPosition, Vector2 firingDirection, int side,float rot)
+        public void UpdateFromRotation(GameTime gameTime, Vector2 playerPosition, Vector2 firingDirection, int side,float rot)
         {
             // The aim comes from the turret's current rotation, not from the target vector passed
             // in, so shots follow the lagging barrel.
-            firingDirection = Vec(rot);
+            firingDirection = RotationToDirection(rot);
 
             base.Update(gameTime, playerPosition, firingDirection, Vector2.Zero, side);
 
@@ -163,7 +163,7 @@ namespace Game2
             else
                 timerShot = 0;
         }
-        public Vector2 Vec(float angle)
+        public Vector2 RotationToDirection(float angle)
         {
             // Rotation 0 maps to (0, 1) after the Pi shift and the Y flip, the same reference
             // EarShooter uses to build rotation.

@@ -135,7 +135,7 @@ namespace Game2
             {
                 rotation -= 0.005f;
             }
-            (weapon as EarGun).Update2(gameTime, geom.position, firingDirection,1,rotation);
+            (weapon as EarGun).UpdateFromRotation(gameTime, geom.position, firingDirection,1,rotation);
         }
 
         private void Attack(GameTime gameTime)
