@@ -251,8 +251,8 @@ namespace Game2
             this.shieldLeft.collisionCategory = Category.Enemy;
             this.shieldLeft.CollidesWith.Add(Category.Player);
             this.shieldLeft.name = GeomName.Enemy;
-            // Both shields use OnCollision2, which plays hit effects but never lowers life.
-            this.shieldLeft.OnCollision += this.OnCollision2;
+            // Both shields use OnShieldCollision, which plays hit effects but never lowers life.
+            this.shieldLeft.OnCollision += this.OnShieldCollision;
             this.shieldLeft.Active = false;
             this.shieldLeft.position = this.position;
 
@@ -262,7 +262,7 @@ namespace Game2
             this.shieldRight.collisionCategory = Category.Enemy;
             this.shieldRight.CollidesWith.Add(Category.Player);
             this.shieldRight.name = GeomName.Enemy;
-            this.shieldRight.OnCollision += this.OnCollision2;
+            this.shieldRight.OnCollision += this.OnShieldCollision;
             this.shieldRight.Active = false;
             this.shieldRight.position = this.position;
 
@@ -628,7 +628,7 @@ namespace Game2
         /// </summary>
         /// <param name="geom1">The first geom.</param>
         /// <param name="geom2">The second geom</param>
-        private void OnCollision2(Geom geom1, Geom geom2)
+        private void OnShieldCollision(Geom geom1, Geom geom2)
         {
             if (geom2.name == GeomName.PlayerBullet)
             {
