@@ -87,10 +87,10 @@ namespace Game2
 
                             // Bullet speed varies within a band of about ±4 around the base. The
                             // upper bound is exclusive, so the range runs to base+3.
-                            int notRandomBulletSpeed = random.Next((int)bulletSpeed - 4, (int)bulletSpeed + 4);
+                            int randomBulletSpeed = random.Next((int)bulletSpeed - 4, (int)bulletSpeed + 4);
 
                             activeBulletList.Add(bulletList[i]);
-                            bulletList[i].Reset(bulletPosition, direction, bulletDamage, notRandomBulletSpeed, newAngle, side, bulletTime, activeBulletList.Count);
+                            bulletList[i].Reset(bulletPosition, direction, bulletDamage, randomBulletSpeed, newAngle, side, bulletTime, activeBulletList.Count);
                             animPlayer.PlayAnimation(muzzleAnim);
                             break;
                         }
