@@ -65,7 +65,7 @@ namespace Game2
         float moveTimer;
         int moveInterval;
         int moveState;
-        int play = 1;
+        int playerToFollow = 1;
 
         public Helico(Level level)
         {
@@ -114,9 +114,9 @@ namespace Game2
             // The hull ignores hits until every add-on is dead, which turns it on in Update.
             geom.Active = false;
 
-            float play = PathFactory.GetDifficulty();
+            float difficulty = PathFactory.GetDifficulty();
             // Example: 2 players at difficulty 1 give 60 + 60 + 50 = 170 life.
-            life += GameInfo.Instance.numberOfPlayer * 30 + (play * 50);
+            life += GameInfo.Instance.numberOfPlayer * 30 + (difficulty * 50);
         }
         public void Activate()
         {
@@ -249,10 +249,10 @@ namespace Game2
                         }
                         // Drawn with the behaviour, so the player followed stays the same until
                         // the next pick.
-                        play = 1;
+                        playerToFollow = 1;
                         if (random.Next(100) > 50)
                         {
-                            play = 2;
+                            playerToFollow = 2;
                         }
                     }
 
@@ -282,7 +282,7 @@ namespace Game2
                             if (GameInfo.Instance.playingPlayers[i] != null && GameInfo.Instance.playerInfo[i].alive)
                             {
                                 targetPosition = GameInfo.Instance.playerInfo[i].position;
-                                if (play == 1)
+                                if (playerToFollow == 1)
                                 {
                                     break;
                                 }
