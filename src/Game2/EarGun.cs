@@ -59,14 +59,14 @@ namespace Game2
                     float angle = 0.5f / nbOfAmmo;
                     for (int j = 0; j < nbOfAmmo; j++)
                     {
-                        Vector2 direction2 = new Vector2(1, 0.8f);
+                        Vector2 direction = new Vector2(1, 0.8f);
                         // Rotating the reference vector (1, 0.8) by minus its angle to the aim
                         // makes the fan line up with the aim.
-                        float radianAngle = base.SignedAngle(firingDirection, direction2);
+                        float radianAngle = base.SignedAngle(firingDirection, direction);
                         Matrix rotate = new Matrix();
                         rotate = Matrix.CreateRotationZ((angle) * (j)-0.2f - radianAngle);
-                        direction2 = Vector2.Transform(direction2, rotate);
-                        direction2.Normalize();
+                        direction = Vector2.Transform(direction, rotate);
+                        direction.Normalize();
                         timerShooting += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                         for (int i = 0; i < bulletList.Count; i++)
@@ -78,7 +78,7 @@ namespace Game2
 
                                 // Bullets spawn 270 units from the centre along their own
                                 // direction, out past the gun.
-                                bulletList[i].Reset(new Vector2(playerPosition.X + direction2.X * 270, playerPosition.Y + direction2.Y * 270),direction2, bulletDamage, bulletSpeed, 0, side, bulletTime, activeBulletList.Count, playSound);
+                                bulletList[i].Reset(new Vector2(playerPosition.X + direction.X * 270, playerPosition.Y + direction.Y * 270),direction, bulletDamage, bulletSpeed, 0, side, bulletTime, activeBulletList.Count, playSound);
                                 break;
                             }
                         }
@@ -122,12 +122,12 @@ namespace Game2
                     float angle = 0.5f / nbOfAmmo;
                     for (int j = 0; j < nbOfAmmo; j++)
                     {
-                        Vector2 direction2 = new Vector2(1, 0.8f);
-                        float radianAngle = base.SignedAngle(firingDirection, direction2);
+                        Vector2 direction = new Vector2(1, 0.8f);
+                        float radianAngle = base.SignedAngle(firingDirection, direction);
                         Matrix rotate = new Matrix();
                         rotate = Matrix.CreateRotationZ((angle) * (j)-0.2f - radianAngle);
-                        direction2 = Vector2.Transform(direction2, rotate);
-                        direction2.Normalize();
+                        direction = Vector2.Transform(direction, rotate);
+                        direction.Normalize();
                         timerShooting += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                         for (int i = 0; i < bulletList.Count; i++)
@@ -137,7 +137,7 @@ namespace Game2
                                 nbOfAmmoFired++;
                                 activeBulletList.Add(bulletList[i]);
 
-                                bulletList[i].Reset(new Vector2(playerPosition.X + direction2.X * 270, playerPosition.Y + direction2.Y * 270), direction2, bulletDamage, bulletSpeed, 0, side, bulletTime, activeBulletList.Count, playSound);
+                                bulletList[i].Reset(new Vector2(playerPosition.X + direction.X * 270, playerPosition.Y + direction.Y * 270), direction, bulletDamage, bulletSpeed, 0, side, bulletTime, activeBulletList.Count, playSound);
                                 break;
                             }
                         }

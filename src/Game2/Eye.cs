@@ -49,13 +49,13 @@ namespace Game2
             else
                 texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EyeRight");
 
-            Texture2D temp = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/eye");
+            Texture2D eyeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/eye");
 
-            origin = new Vector2(temp.Width / 2, temp.Height / 2);
+            origin = new Vector2(eyeTexture.Width / 2, eyeTexture.Height / 2);
 
             geom = new Geom();
 
-            geom.CreateRectangleGeom(temp, Vector2.Zero, new Vector2(0,120));
+            geom.CreateRectangleGeom(eyeTexture, Vector2.Zero, new Vector2(0,120));
             geom.Scale(0.7f, 0.8f);
 
             geom.tag = this;

@@ -102,12 +102,12 @@ namespace Game2
             {
                 // Angle step between bullets; with 10 bullets, 36 degrees each, starting at 36 and
                 // ending at 360.
-                float radio = MathHelper.TwoPi / nbOfBullet;
+                float angleStep = MathHelper.TwoPi / nbOfBullet;
 
                 direction = new Vector2(1, 0);
 
                 Matrix rotation;
-                rotation = Matrix.CreateRotationZ(radio * i);
+                rotation = Matrix.CreateRotationZ(angleStep * i);
                 direction = Vector2.Transform(direction, rotation);
 
                 direction.Normalize();

@@ -112,9 +112,9 @@ namespace Game2
             // the same way as 0°.
             for (int i = 1; i <= nbOfBullet; i++)
             {
-                float value = MathHelper.TwoPi / nbOfBullet;
+                float angleStep = MathHelper.TwoPi / nbOfBullet;
                 direction = new Vector2(1, 0);
-                Matrix transfo = Matrix.CreateRotationZ(value * i);
+                Matrix transfo = Matrix.CreateRotationZ(angleStep * i);
                 direction = Vector2.Transform(direction, transfo);
                 direction.Normalize();
                 // Bullets are reused from the pool by fixed index, so a new burst reuses the same
