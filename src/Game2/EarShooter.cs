@@ -48,17 +48,17 @@ namespace Game2
             {
                texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarRight");
             }
-            Texture2D textureColor =GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarGeomTex");
+            Texture2D geomTexture =GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarGeomTex");
            
             origin = new Vector2(texture.Width / 2, texture.Height / 2);
             geom = new Geom();
             if (side == 1)
             {
-                geom.CreateRectangleGeom(textureColor, Vector2.Zero, new Vector2(0, -80));
+                geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(0, -80));
             }
             else
             {
-                geom.CreateRectangleGeom(textureColor, Vector2.Zero, new Vector2(0, 0));
+                geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(0, 0));
             }
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
