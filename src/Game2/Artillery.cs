@@ -41,8 +41,8 @@ namespace Game2
             geom.Scale(0.2f, 0.6f);
             geom.tag = this;
             // Registered as a platform, so it can be stood on as well as shot.
-            geom.collisionCategory = (uint)Category.Platform;
-            geom.name = "Enemy";
+            geom.collisionCategory = Category.Platform;
+            geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             active = true;
             ChangeState(new AttackState());
@@ -71,7 +71,7 @@ namespace Game2
         #region Event
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.BulletImpactRobot);
             }

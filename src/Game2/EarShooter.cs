@@ -48,22 +48,22 @@ namespace Game2
             {
                texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarRight");
             }
-            Texture2D textureColor =GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarGeomTex");
+            Texture2D geomTexture =GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EarGeomTex");
            
             origin = new Vector2(texture.Width / 2, texture.Height / 2);
             geom = new Geom();
             if (side == 1)
             {
-                geom.CreateRectangleGeom(textureColor, Vector2.Zero, new Vector2(0, -80));
+                geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(0, -80));
             }
             else
             {
-                geom.CreateRectangleGeom(textureColor, Vector2.Zero, new Vector2(0, 0));
+                geom.CreateRectangleGeom(geomTexture, Vector2.Zero, new Vector2(0, 0));
             }
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
             geom.CollidesWith.Add(Category.Player);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
             weapon.Deactivate();
@@ -135,7 +135,7 @@ namespace Game2
             {
                 rotation -= 0.005f;
             }
-            (weapon as EarGun).Update2(gameTime, geom.position, firingDirection,1,rotation);
+            (weapon as EarGun).UpdateFromRotation(gameTime, geom.position, firingDirection,1,rotation);
         }
 
         private void Attack(GameTime gameTime)
@@ -195,7 +195,7 @@ namespace Game2
         }
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Only player bullets do damage; their tag must be a Bullet.
                 life -= ((Bullet)geom2.tag).damage;

@@ -32,8 +32,8 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPos, new Vector2(0, -17));
 
             geom.tag = this;
-            geom.collisionCategory = 6;
-            geom.name = "Enemy";
+            geom.collisionCategory = Category.Enemy;
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
 
             active = true;

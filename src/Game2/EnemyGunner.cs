@@ -56,8 +56,8 @@ namespace Game2
             geom.CreateRectangleGeom(texture, startPos, new Vector2(0, 10));
 
             geom.tag = this;
-            geom.collisionCategory = 6;
-            geom.name = "EnemyRunner";
+            geom.collisionCategory = Category.Enemy;
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += OnCollision;
             geom.Active = true;
 

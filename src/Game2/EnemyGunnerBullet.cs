@@ -23,8 +23,8 @@ namespace Game2
             // enemy-side categories.
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
-            geom.collisionCategory = 3;
+            geom.name = GeomName.EnemyBullet;
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
 

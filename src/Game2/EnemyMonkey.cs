@@ -80,8 +80,8 @@ namespace Game2
             geom = new Geom();
             geom.CreateRectangleGeom(texture, startPos);
             geom.tag = this;
-            geom.collisionCategory = (short)Category.Enemy;
-            geom.name = "EnemyRunner";
+            geom.collisionCategory = Category.Enemy;
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += OnCollision;
             geom.Active = true;
             active = true;
@@ -92,14 +92,14 @@ namespace Game2
         }
 
         /// <summary>
-        /// This override does nothing, so only Activate2 turns the enemy on and starts the boss
+        /// This override does nothing, so only ActivateBoss turns the enemy on and starts the boss
         /// music.
         /// </summary>
         public override void Activate()
         {
             return;
         }
-        public void Activate2()
+        public void ActivateBoss()
         {
             active = true;
             geom.Active = true;
@@ -161,21 +161,21 @@ namespace Game2
             // With 64-pixel-wide tiles, tileX is the column under the front edge. Subtracting side
             // and adding it back cancels out, so x = 130 gives column 2.
             float borderX = (geom.position.X + localBounds.Width / 2 * side);
-            int tileX = (int)Math.Floor(borderX / 64f) - side;
+            int tileX = (int)Math.Floor(borderX / Tile.Width) - side;
             // Tiles are 48 pixels high. tileY + 1 is the row below the feet, and tileY - 3 is
             // three rows above.
-            int tileY = (int)Math.Floor((geom.position.Y + geom.height/2) / 48f);
+            int tileY = (int)Math.Floor((geom.position.Y + geom.height/2) / Tile.Height);
             tileX += side;
 
             // random.Next(100) gives 0 to 99, and each call draws anew. A gap ahead jumps if the
             // target is higher or on a 9% roll. Otherwise it jumps on 3% when the target is
             // higher, or on a 1% roll at any time.
-            if ((((int)map.GetCollision(tileX, tileY + 1) == (int)TileCollision.Passable) && (target.Y < geom.position.Y || random.Next(100) > 90))
+            if (((map.GetCollision(tileX, tileY + 1) == TileCollision.Passable) && (target.Y < geom.position.Y || random.Next(100) > 90))
                 || ((target.Y < geom.position.Y && random.Next(100) > 96)|| random.Next(100) > 98))
             {
 
                 // A jump is only started when the row three tiles up is passable.
-                if ((int)map.GetCollision(tileX, tileY - 3) == (int)TileCollision.Passable)
+                if (map.GetCollision(tileX, tileY - 3) == TileCollision.Passable)
                 {
                     isJumping = true;
                 }
@@ -259,7 +259,7 @@ namespace Game2
         /// </summary>
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet" && !hitSound)
+            if (geom2.name == GeomName.PlayerBullet && !hitSound)
             {
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.MonkeyHurt);
             }

@@ -49,19 +49,19 @@ namespace Game2
             else
                 texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/EyeRight");
 
-            Texture2D temp = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/eye");
+            Texture2D eyeTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Enemy/Head/eye");
 
-            origin = new Vector2(temp.Width / 2, temp.Height / 2);
+            origin = new Vector2(eyeTexture.Width / 2, eyeTexture.Height / 2);
 
             geom = new Geom();
 
-            geom.CreateRectangleGeom(temp, Vector2.Zero, new Vector2(0,120));
+            geom.CreateRectangleGeom(eyeTexture, Vector2.Zero, new Vector2(0,120));
             geom.Scale(0.7f, 0.8f);
 
             geom.tag = this;
-            geom.collisionCategory = (int)Category.Enemy;
-            geom.CollidesWith.Add((int)Category.Player);
-            geom.name = "Enemy";
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.Player);
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
 
             // The eye cannot be hit until Activate is called.
@@ -195,7 +195,7 @@ namespace Game2
         private void OnCollision(Geom geom1, Geom geom2)
         {
             // Only player bullets deal damage; every other collision is ignored.
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 life -= ((Bullet)geom2.tag).damage;
 

@@ -24,8 +24,8 @@ namespace Game2
             // Team 0 and the enemy categories make it collide with players, not other enemies.
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
-            geom.collisionCategory = 3; // Bullet
+            geom.name = GeomName.EnemyBullet;
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
             // Created inactive so it waits in the pool until Reset fires it.

@@ -65,7 +65,7 @@ namespace Game2
         float moveTimer;
         int moveInterval;
         int moveState;
-        int play = 1;
+        int playerToFollow = 1;
 
         public Helico(Level level)
         {
@@ -109,14 +109,14 @@ namespace Game2
             geom.tag = this;
             geom.collisionCategory = Category.Enemy;
             geom.CollidesWith.Add(Category.PlayerBullet);
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             // The hull ignores hits until every add-on is dead, which turns it on in Update.
             geom.Active = false;
 
-            float play = PathFactory.GetDifficulty();
+            float difficulty = PathFactory.GetDifficulty();
             // Example: 2 players at difficulty 1 give 60 + 60 + 50 = 170 life.
-            life += GameInfo.Instance.numberOfPlayer * 30 + ((float)play * 50);
+            life += GameInfo.Instance.numberOfPlayer * 30 + (difficulty * 50);
         }
         public void Activate()
         {
@@ -249,10 +249,10 @@ namespace Game2
                         }
                         // Drawn with the behaviour, so the player followed stays the same until
                         // the next pick.
-                        play = 1;
+                        playerToFollow = 1;
                         if (random.Next(100) > 50)
                         {
-                            play = 2;
+                            playerToFollow = 2;
                         }
                     }
 
@@ -270,7 +270,7 @@ namespace Game2
                         // If no player is alive, nbOfPlayer is 0 and the division yields NaN
                         // components. The comparison below is then false, so the helicopter drifts
                         // left.
-                        targetPosition/=(float)nbOfPlayer;
+                        targetPosition/=nbOfPlayer;
                     }
                     else
                     {
@@ -282,7 +282,7 @@ namespace Game2
                             if (GameInfo.Instance.playingPlayers[i] != null && GameInfo.Instance.playerInfo[i].alive)
                             {
                                 targetPosition = GameInfo.Instance.playerInfo[i].position;
-                                if (play == 1)
+                                if (playerToFollow == 1)
                                 {
                                     break;
                                 }
@@ -381,7 +381,7 @@ namespace Game2
         /// </summary>
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 life -= ((Bullet)geom2.tag).damage;
                 hit = true;

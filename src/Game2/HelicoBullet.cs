@@ -24,8 +24,8 @@ namespace Game2
             // string other collision handlers compare against.
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
-            geom.collisionCategory = 3;
+            geom.name = GeomName.EnemyBullet;
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
             Active = false;

@@ -50,12 +50,12 @@ namespace Game2
             geom.CreateRectangleGeom(texture, Vector2.Zero, new Vector2(35 * side, -20f));
             geom.Scale(0.7f, 0.8f);
             geom.tag = this;
-            geom.collisionCategory = 5;
+            geom.collisionCategory = Category.HelicoSpawner;
 
-            // Collides only with category 0.
-            geom.CollidesWith.Add(0);
+            // Collides only with players.
+            geom.CollidesWith.Add(Category.Player);
 
-            geom.name = "Enemy";
+            geom.name = GeomName.Enemy;
             geom.OnCollision += OnCollision;
             geom.Active = false;
             random = new Random();
@@ -199,7 +199,7 @@ namespace Game2
 
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
                 // Only player bullets do damage. A geom tagged with something other than a Bullet
                 // would make this throw.

@@ -128,7 +128,7 @@ namespace Game2{
 					// one player.
 					if (bossReached && nbOfPlayer > nbOfPlayerDead) {
 						monkeyActivated = true;
-						monkey.Activate2 ();
+						monkey.ActivateBoss ();
 					} 
 				}
 				bool bossDefeated = true;

@@ -157,9 +157,9 @@ namespace Game2
             // Spawns off to the right at X 19800; the intro drives it left to 19050.
             geom.CreateRectangleGeom(texture, new Vector2(19800, 642), new Vector2(20, 60));
             geom.tag = this;
-            geom.collisionCategory = (uint)Category.Enemy;
-            geom.CollidesWith.Add((uint)Category.PlayerBullet);
-            geom.name = "Enemy";
+            geom.collisionCategory = Category.Enemy;
+            geom.CollidesWith.Add(Category.PlayerBullet);
+            geom.name = GeomName.Enemy;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             // Stays inactive until the intro ends, so player bullets cannot hurt the tank while it
             // rolls in.
@@ -496,7 +496,7 @@ namespace Game2
         /// </summary>
         void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.name == "playerbullet")
+            if (geom2.name == GeomName.PlayerBullet)
             {
 
                 // Assumes every geom named "playerbullet" carries a Bullet in its tag.

@@ -23,8 +23,8 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            geom.name = "enemybullet";
-            geom.collisionCategory = 3; // Bullet
+            geom.name = GeomName.EnemyBullet;
+            geom.collisionCategory = Category.EnemyBullet;
             SetEnemyCategories();
             geom.tag = this;
             // Starts inactive, ready in the pool.
