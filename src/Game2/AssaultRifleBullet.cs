@@ -24,7 +24,7 @@ namespace Game2
 
             geom.position = position;
 
-            geom.name = "playerbullet";
+            geom.name = GeomName.PlayerBullet;
             geom.collisionCategory = (int)Category.PlayerBullet;
             SetPlayerCategories();
 

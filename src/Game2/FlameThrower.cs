@@ -26,7 +26,7 @@ namespace Game2
             geom.CollidesWith.Add(0);
             // Named "EnemyRunner", so collision handlers that check names treat the flame as that
             // enemy.
-            geom.name = "EnemyRunner";
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             geom.Active = false;
 

@@ -119,7 +119,7 @@ namespace Game2
             geom.collisionCategory = Category.PlayerBullet;
             geom.team = Team.Neutral;
             geom.scale = 6f;
-            geom.name = "barrel";
+            geom.name = GeomName.Barrel;
             geom.Active = false;
         }
         public void Initialize()

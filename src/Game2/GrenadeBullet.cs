@@ -23,7 +23,7 @@ namespace Game2
             geom.team = 0;
             geom.position = position;
             // Category 1 with player categories, so it collides as a player shot.
-            geom.name = "playerbullet";
+            geom.name = GeomName.PlayerBullet;
             geom.collisionCategory = 1;
             SetPlayerCategories();
             // Lets collision handlers get back to this bullet from the geom.

@@ -25,7 +25,7 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            geom.name = "healinggunbullet";
+            geom.name = GeomName.HealingGunBullet;
             // Unlike the submachine gun bullet, no category is set here and no category is skipped
             // in OnCollision.
             SetEnemyCategories();

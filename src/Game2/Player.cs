@@ -398,7 +398,7 @@ namespace Game2
             geom.CollidesWith.Add(Category.Enemy);
             geom.CollidesWith.Add(Category.Crusher);
             geom.CollidesWith.Add(Category.FlameThrower);
-            geom.name = "player";
+            geom.name = GeomName.Player;
             // Damage, healing and power-ups all arrive through this handler rather than through
             // Update.
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
@@ -1277,7 +1277,7 @@ namespace Game2
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
                 hit = true;
             }
-            else if (geom2.name == "enemybullet")
+            else if (geom2.name == GeomName.EnemyBullet)
             {
                 ParticleManager.Instance.bloodEmitter.Reset(geom2.position, Vector2.Zero);
                 ParticleManager.Instance.bloodEmitter.Start();
@@ -1289,7 +1289,7 @@ namespace Game2
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.BulletImpactFlesh);
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
             }
-            else if(geom2.name == "healinggunbullet")
+            else if(geom2.name == GeomName.HealingGunBullet)
             {
                 // Healing bullets reuse the damage field as the heal amount, capped at maxLife.
                 life += ((Bullet)geom2.tag).damage;
@@ -1320,7 +1320,7 @@ namespace Game2
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
                 hit = true;
             }
-            else if (geom2.name == "powerup")
+            else if (geom2.name == GeomName.PowerUp)
             {
                 // Picking up a power-up goes through ActivatePowerUp, so a repeat pickup only
                 // restarts the 15 s timer.

@@ -39,7 +39,7 @@ namespace Game2
             // Category 4 that reacts only to category 3.
             geom.collisionCategory = 4;
             geom.CollidesWith.Add(3);
-            geom.name = "shield";
+            geom.name = GeomName.Shield;
             geom.isLine = true;
             geom.Active = false;
             geom.OnCollision += this.OnCollision;

@@ -24,7 +24,7 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            geom.name = "playerbullet";
+            geom.name = GeomName.PlayerBullet;
             geom.collisionCategory = 1;
             SetPlayerCategories();
             geom.tag = this;

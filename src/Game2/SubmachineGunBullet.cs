@@ -26,7 +26,7 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            geom.name = "playerbullet";
+            geom.name = GeomName.PlayerBullet;
             geom.collisionCategory = 1;
             // Sets collision masks for a player bullet, after collisionCategory is set to 1.
             SetPlayerCategories();
