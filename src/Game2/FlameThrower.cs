@@ -22,8 +22,8 @@ namespace Game2
             // expected to move it.
             geom.CreateRectangleGeom(tex, new Vector2(geom.position.X, geom.position.Y), new Vector2(20, 0));
             geom.tag = this;
-            geom.collisionCategory = 10;
-            geom.CollidesWith.Add(0);
+            geom.collisionCategory = Category.FlameThrower;
+            geom.CollidesWith.Add(Category.Player);
             // Named "EnemyRunner", so collision handlers that check names treat the flame as that
             // enemy.
             geom.name = GeomName.EnemyRunner;

@@ -22,9 +22,9 @@ namespace Game2
             geom.angle = angle;
             geom.team = 0;
             geom.position = position;
-            // Category 1 with player categories, so it collides as a player shot.
+            // PlayerBullet with player categories, so it collides as a player shot.
             geom.name = GeomName.PlayerBullet;
-            geom.collisionCategory = 1;
+            geom.collisionCategory = Category.PlayerBullet;
             SetPlayerCategories();
             // Lets collision handlers get back to this bullet from the geom.
             geom.tag = this;
@@ -44,9 +44,9 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            // Skips category 7, the enemy grenade blast, so that blast neither scores nor consumes
+            // Skips explosives, the enemy grenade blast, so that blast neither scores nor consumes
             // this grenade.
-            if(geom2.collisionCategory == 7)
+            if(geom2.collisionCategory == Category.Explosive)
                 return;
             // Awards 55 points to the player whose index is stored in id.
             GameInfo.Instance.playerInfo[id].points += 55;

@@ -36,9 +36,9 @@ namespace Game2
             // length argument.
             this.length = Math.Max(texh.Width, texh.Height);
             geom = new Geom();
-            // Category 4 that reacts only to category 3.
-            geom.collisionCategory = 4;
-            geom.CollidesWith.Add(3);
+            // Category Shield that reacts only to EnemyBullet.
+            geom.collisionCategory = Category.Shield;
+            geom.CollidesWith.Add(Category.EnemyBullet);
             geom.name = GeomName.Shield;
             geom.isLine = true;
             geom.Active = false;

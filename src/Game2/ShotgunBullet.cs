@@ -20,7 +20,7 @@ namespace Game2{
 			geom.team = 0;
 			geom.position = position;
 			geom.name = GeomName.PlayerBullet;
-			geom.collisionCategory = 1;
+			geom.collisionCategory = Category.PlayerBullet;
 			SetPlayerCategories ();
 			geom.tag = this;
 			// Pellets start inactive until a weapon Resets them.
@@ -83,8 +83,8 @@ namespace Game2{
 		}
 
 		private void OnCollision (Geom geom1, Geom geom2) {
-			if (geom2.collisionCategory != 7) {
-				// id must index a player in playerInfo; every hit except category 7 scores 21
+			if (geom2.collisionCategory != Category.Explosive) {
+				// id must index a player in playerInfo; every hit except an explosive scores 21
 				// points.
 				GameInfo.Instance.playerInfo [id].points += 21;
 				Explode ();

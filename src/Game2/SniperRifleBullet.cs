@@ -5,7 +5,7 @@ namespace Game2
 {
     /// <summary>
     /// A player sniper bullet that awards points to its shooter when it hits anything except
-    /// collision category 7.
+    /// Category.Explosive.
     /// </summary>
     class SniperRifleBullet : Bullet
     {
@@ -25,7 +25,7 @@ namespace Game2
             geom.team = 0;
             geom.position = position;
             geom.name = GeomName.PlayerBullet;
-            geom.collisionCategory = 1;
+            geom.collisionCategory = Category.PlayerBullet;
             SetPlayerCategories();
             geom.tag = this;
             // The bullet starts inactive and is expected to be activated through Reset.
@@ -78,7 +78,7 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            if (geom2.collisionCategory != 7)
+            if (geom2.collisionCategory != Category.Explosive)
             {
                 if(isSpecial)
                 {

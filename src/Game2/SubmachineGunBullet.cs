@@ -27,8 +27,8 @@ namespace Game2
             geom.team = 0;
             geom.position = position;
             geom.name = GeomName.PlayerBullet;
-            geom.collisionCategory = 1;
-            // Sets collision masks for a player bullet, after collisionCategory is set to 1.
+            geom.collisionCategory = Category.PlayerBullet;
+            // Sets collision masks for a player bullet, after its category is set to PlayerBullet.
             SetPlayerCategories();
             geom.tag = this;
             // Starts inactive; Reset brings it into play and plays the fire sound.
@@ -50,8 +50,8 @@ namespace Game2
 
         private void OnCollision(Geom geom1, Geom geom2)
         {
-            // Hits on category 7 are ignored; the bullet stays live and no points are given.
-            if(geom2.collisionCategory == 7)
+            // Hits on explosives are ignored; the bullet stays live and no points are given.
+            if(geom2.collisionCategory == Category.Explosive)
             {
                 return;
             }
