@@ -389,9 +389,9 @@ namespace Game2
             localBoundsSide1 = new Rectangle(x, y, width, height);
             localBoundsSideN1 = new Rectangle(x2, y, width, height);
             geom.tag = this;
-            // Team 1 together with the category lets shots and collisions tell players from
+            // The player team together with the category lets shots and collisions tell players from
             // enemies.
-            geom.team = 1;
+            geom.team = Team.Player;
             geom.collisionCategory = Category.Player;
             geom.CollidesWith.Add(Category.Pic);
             geom.CollidesWith.Add(Category.PowerUp);
