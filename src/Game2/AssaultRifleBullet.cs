@@ -20,12 +20,12 @@ namespace Game2
             geom.OnCollision += OnCollision;
 
             geom.angle = angle;
-            geom.team = (int)Team.Player;
+            geom.team = Team.Player;
 
             geom.position = position;
 
             geom.name = GeomName.PlayerBullet;
-            geom.collisionCategory = (int)Category.PlayerBullet;
+            geom.collisionCategory = Category.PlayerBullet;
             SetPlayerCategories();
 
             geom.tag = this;
@@ -49,7 +49,7 @@ namespace Game2
         private void OnCollision(Geom geom1, Geom geom2)
         {
             // Enemy bullets pass through without stopping this bullet.
-            if (geom2.collisionCategory == (int)Category.EnemyBullet)
+            if (geom2.collisionCategory == Category.EnemyBullet)
                 return;
 
             Explode();

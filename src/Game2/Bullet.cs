@@ -34,15 +34,15 @@ namespace Game2
         {
             // The category lists are only appended to, so calling these setters more than once on
             // a pooled bullet adds duplicates.
-            geom.CollidesWith.Add((int)Category.Pic);
-            geom.CollidesWith.Add((int)Category.Enemy);
-            geom.CollidesWith.Add((int)Category.BridgeTrigger);
-            geom.CollidesWith.Add((int)Category.Explosive);
-            geom.CollidesWith.Add((int)Category.HelicoSpawner);
+            geom.CollidesWith.Add(Category.Pic);
+            geom.CollidesWith.Add(Category.Enemy);
+            geom.CollidesWith.Add(Category.BridgeTrigger);
+            geom.CollidesWith.Add(Category.Explosive);
+            geom.CollidesWith.Add(Category.HelicoSpawner);
         }
         public void SetEnemyCategories()
         {
-            geom.CollidesWith.Add((int)Category.Player);
+            geom.CollidesWith.Add(Category.Player);
         }
         /// <summary>
         /// Rearms a pooled bullet: clearing the timer and collision flag and updating the geom lets
