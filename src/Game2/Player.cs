@@ -944,10 +944,10 @@ namespace Game2
             // Tiles are 64 px wide and 48 px tall. For example, bounds from X 100 to 132 cover
             // tiles 1 through 2. Since Right is exclusive, the -1 drops a tile the box only
             // touches.
-            int leftTile = (int)Math.Floor(bounds.Left / 64f);
-            int rightTile = (int)Math.Ceiling((bounds.Right / 64f)) - 1;
-            int topTile = (int)Math.Floor(bounds.Top / 48f);
-            int bottomTile = (int)Math.Ceiling((bounds.Bottom / 48f)) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Tile.Height)) - 1;
 
             // Reset flag to search for ground collision.
             this.isOnGround = false;
