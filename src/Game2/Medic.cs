@@ -69,7 +69,7 @@ namespace Game2
         }
 
         // second weapon update, to keep two separate weapons
-        public override void UpdateWeapon2(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
+        public override void UpdateBothWeapons(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
         {
             // Both guns update every frame, even the inactive one. When crouched, the muzzle moves
             // 21 pixels toward the facing side and 26 pixels down.

@@ -472,9 +472,9 @@ namespace Game2
             }
             else if (type == PlayerType.MEDIC)
             {        
-                        // The medic's weapon is driven through UpdateWeapon2, which is empty here
+                        // The medic's weapon is driven through UpdateBothWeapons, which is empty here
                         // and meant to be overridden.
-                        UpdateWeapon2(gameTime, geom.position, firingDirection, ultraSpecialDirection, flashDirection, side);
+                        UpdateBothWeapons(gameTime, geom.position, firingDirection, ultraSpecialDirection, flashDirection, side);
             }
             
             else
@@ -628,7 +628,7 @@ namespace Game2
             }
         }
 
-        public virtual void UpdateWeapon2(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
+        public virtual void UpdateBothWeapons(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
         { }
 
         /// <summary>
