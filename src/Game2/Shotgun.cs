@@ -102,12 +102,12 @@ namespace Game2
                         perturbatedFiringDirection.X += RandomRecoil();
 
 
-                        int gilsDePute = 0;
+                        int distanceX = 0;
                         // When aiming nearly vertically, the muzzle is shifted 6 pixels against
                         // the facing side.
                         if (Math.Abs(firingDirection.X) < 0.05f)
                         {
-                            gilsDePute = 6 * -side;
+                            distanceX = 6 * -side;
                         }
 
                         rotation = SignedAngle(new Vector2(1, 0), firingDirection);
@@ -117,7 +117,7 @@ namespace Game2
                         // The muzzle sits 85 pixels along X and 105 along Y of the flash
                         // direction, plus 8 down. For example, facing right (1,0) at (100,200)
                         // gives (185,208).
-                        bulletPosition = new Vector2(playerPosition.X + gilsDePute + (flashDirection.X * 85), playerPosition.Y + (flashDirection.Y * 105) + 8);
+                        bulletPosition = new Vector2(playerPosition.X + distanceX + (flashDirection.X * 85), playerPosition.Y + (flashDirection.Y * 105) + 8);
 
 
                         for (int j = 0; j < bulletList.Count; j++)
