@@ -87,20 +87,20 @@ namespace Game2
 
                 // Muzzle offsets around the player. The horizontal offset changes for
                 // near-vertical aim, and the vertical offset changes when aiming downward.
-                int dif = 10 * side;
+                int difX = 10 * side;
 
-                int dif2 = 5;
+                int difY = 5;
 
                 if (firingDirection.Y > 0)
-                    dif2 = -3;
+                    difY = -3;
 
                 if(Math.Abs(firingDirection.X) < 0.5f && Math.Abs(firingDirection.X) > 0.1)
-                    dif = 4 * side;
+                    difX = 4 * side;
 
                 else if (Math.Abs(firingDirection.X) < 0.05f)
-                    dif = 10 * -side;
+                    difX = 10 * -side;
 
-                bulletPosition = new Vector2(playerPosition.X + dif + flashDirection.X * 45, playerPosition.Y + flashDirection.Y * 80 + dif2);
+                bulletPosition = new Vector2(playerPosition.X + difX + flashDirection.X * 45, playerPosition.Y + flashDirection.Y * 80 + difY);
 
                 // Time accumulates only while firing. The else branch below primes it past
                 // rateOfFire so the first shot fires at once.
