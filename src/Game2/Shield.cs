@@ -31,10 +31,10 @@ namespace Game2
             this.texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/Shield");
 
             //dimension de la geometry shield
-            Texture2D texh = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/shieldGeom");
+            Texture2D geomTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/shieldGeom");
             // The collision length is the shield geometry texture's longer side, replacing the
             // length argument.
-            this.length = Math.Max(texh.Width, texh.Height);
+            this.length = Math.Max(geomTexture.Width, geomTexture.Height);
             geom = new Geom();
             // Category Shield that reacts only to EnemyBullet.
             geom.collisionCategory = Category.Shield;
