@@ -10,14 +10,14 @@ namespace Game2
             : base(level, position, PlayerType.GUNNER, id)
         {
             // Set weapon
-            int dmgUp = GameInfo.Instance.playerInfo[id].firePower;
-            // Integer product divided by 10.0f, so a firePower of 5 adds 1.0 to the fire rate and
+            int rateOfFireDown = GameInfo.Instance.playerInfo[id].firePower;
+            // Integer product divided by 10.0f, so a firePower of 5 adds 1.0 to the damage and
             // 3 adds 0.6.
-            float frateUp = GameInfo.Instance.playerInfo[id].firePower * 2 / 10.0f;
-            float precUp = GameInfo.Instance.playerInfo[id].firePower/6.0f;
+            float damageUp = GameInfo.Instance.playerInfo[id].firePower * 2 / 10.0f;
+            float speedUp = GameInfo.Instance.playerInfo[id].firePower/6.0f;
             // Each firePower point lowers the 150 argument by one and raises the 18 and 4.5
-            // arguments through precUp and frateUp.
-            weapon = new AssaultRifle(30, 150-dmgUp, 15, 18 + precUp, 4.5f + frateUp, 1300, 2000, id);
+            // arguments through speedUp and damageUp.
+            weapon = new AssaultRifle(30, 150-rateOfFireDown, 15, 18 + speedUp, 4.5f + damageUp, 1300, 2000, id);
 
             // Set Specials
             int cdown = GameInfo.Instance.playerInfo[id].specialPower * 700;
