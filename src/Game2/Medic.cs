@@ -14,19 +14,19 @@ namespace Game2
         public Medic(Level level, Vector2 position, int id)
             :base(level, position, PlayerType.MEDIC, id)
         {
-            // Every point of fire power lowers the second gun argument by 2 and raises two timing
-            // arguments; at fire power 3, 100 becomes 94, 2.5 becomes 2.7 and 14 becomes 14.5.
-            int damagePlus = GameInfo.Instance.playerInfo[id].firePower * 2;
-            float firingTimeDecreasePlus = (float)GameInfo.Instance.playerInfo[id].firePower * 2 / 30;
-            float reloadTimeDecreasePlus = GameInfo.Instance.playerInfo[id].firePower / 6F;
-            weapon = new SubmachineGun(25, 100 - damagePlus, 10, 14 + reloadTimeDecreasePlus, 2.5F + firingTimeDecreasePlus, 1400, 3500, id);
+            // Every point of fire power lowers the time between shots by 2 and raises the bullet speed
+            // and damage; at fire power 3, 100 becomes 94, 2.5 becomes 2.7 and 14 becomes 14.5.
+            int firingTimeDecreasePlus = GameInfo.Instance.playerInfo[id].firePower * 2;
+            float damagePlus = (float)GameInfo.Instance.playerInfo[id].firePower * 2 / 30;
+            float bulletSpeedPlus = GameInfo.Instance.playerInfo[id].firePower / 6F;
+            weapon = new SubmachineGun(25, 100 - firingTimeDecreasePlus, 10, 14 + bulletSpeedPlus, 2.5F + damagePlus, 1400, 3500, id);
             activeWeapon = weapon;
 
             int recuperationMagazinePlus = GameInfo.Instance.playerInfo[id].specialPower * 1000;
-            float drainFieldTimePlus = (float) GameInfo.Instance.playerInfo[id].specialPower / 4;                        
+            float healingPlus = (float) GameInfo.Instance.playerInfo[id].specialPower / 4;                        
             // This argument scales with the player count; at special power 2 with 3 players it is
             // (3 + 0.5) * 3 = 10.5.
-            healingGun = new HealingGun(30, 80, 8, 5, (3 + drainFieldTimePlus) * GameInfo.Instance.numberOfPlayer, 50000, 4000, id);
+            healingGun = new HealingGun(30, 80, 8, 5, (3 + healingPlus) * GameInfo.Instance.numberOfPlayer, 50000, 4000, id);
             special = new HealingSpecial(70000 - recuperationMagazinePlus, 1000000, id);
             // The special starts out marked ready and is published in the shared player info.
             GameInfo.Instance.playerInfo[id].specialReady = true;
