@@ -92,38 +92,38 @@ namespace Game2
             {
                 if (GameInfo.Instance.playingPlayers[i] != null)
                 {
-                    GameInfo.Instance.ScreenManager.SpriteBatch.DrawString(GameInfo.Instance.ScreenManager.MenuFont3, GameInfo.Instance.playerInfo[i].points.ToString(), new Vector2((float)(140 + i * 300), 30.0f), Color.WhiteSmoke);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.DrawString(GameInfo.Instance.ScreenManager.MenuFont3, GameInfo.Instance.playerInfo[i].points.ToString(), new Vector2(140 + i * 300, 30.0f), Color.WhiteSmoke);
 
-					GameInfo.Instance.ScreenManager.SpriteBatch.Draw(emptyBar1, new Vector2((float)(space + i * 300), 75.0f), null, Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
+					GameInfo.Instance.ScreenManager.SpriteBatch.Draw(emptyBar1, new Vector2(space + i * 300, 75.0f), null, Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
                     // The bar is cropped by the life ratio. For example, life 50 of maxLife 100 on
                     // a 200-pixel bar draws 100 pixels. A maxLife of zero divides by zero.
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar1, new Vector2((float)(space + i * 300), 75.0f), new Rectangle(0, 0, (int)((fullBar1.Width * GameInfo.Instance.playerInfo[i].life) / GameInfo.Instance.playerInfo[i].maxLife), emptyBar1.Height), Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar1, new Vector2(space + i * 300, 75.0f), new Rectangle(0, 0, (int)((fullBar1.Width * GameInfo.Instance.playerInfo[i].life) / GameInfo.Instance.playerInfo[i].maxLife), emptyBar1.Height), Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
 
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(emptyBar2, new Vector2((float)(space + i * 300), 100.0f), null, Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(emptyBar2, new Vector2(space + i * 300, 100.0f), null, Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
                     // specialReloadPercent is treated as a 0-to-1 fraction of the bar width.
                     if (GameInfo.Instance.playerInfo[i].specialReady)
-                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar2, new Vector2((float)(space + i * 300), 100.0f), new Rectangle(0, 0, (int)(emptyBar2.Width * GameInfo.Instance.playerInfo[i].specialReloadPercent), fullBar2.Height), color, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
+                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar2, new Vector2(space + i * 300, 100.0f), new Rectangle(0, 0, (int)(emptyBar2.Width * GameInfo.Instance.playerInfo[i].specialReloadPercent), fullBar2.Height), color, 0, originBar, 1.0f, SpriteEffects.None, 0.0f);
                     else
-                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar2, new Vector2((float)(space + i * 300), 100.0f), new Rectangle(0, 0, (int)(emptyBar2.Width * GameInfo.Instance.playerInfo[i].specialReloadPercent), fullBar2.Height), Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f); 
+                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(fullBar2, new Vector2(space + i * 300, 100.0f), new Rectangle(0, 0, (int)(emptyBar2.Width * GameInfo.Instance.playerInfo[i].specialReloadPercent), fullBar2.Height), Color.White, 0, originBar, 1.0f, SpriteEffects.None, 0.0f); 
 
                     // The B prompt shows only during the yellow-phase second, so it blinks while
                     // the special is ready.
                     if (GameInfo.Instance.playerInfo[i].specialReady && colorWhite != 1)
-                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(bButton, new Vector2((float)(space + 100 + i * 300), 100.0f), null, Color.White, 0, originB, 1.0f, SpriteEffects.None, 0.0f); 
+                        GameInfo.Instance.ScreenManager.SpriteBatch.Draw(bButton, new Vector2(space + 100 + i * 300, 100.0f), null, Color.White, 0, originB, 1.0f, SpriteEffects.None, 0.0f); 
 
                     switch (GameInfo.Instance.playerType[i])
                     {
                         case PlayerType.DEFENDER:
-                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(defenderHead, new Vector2((float)(space - 115 + i * 300), 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
+                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(defenderHead, new Vector2(space - 115 + i * 300, 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
                             break;
                         case PlayerType.GUNNER:
-                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(gunnerHead, new Vector2((float)(space - 115 + i * 300), 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
+                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(gunnerHead, new Vector2(space - 115 + i * 300, 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
                             break;
                         case PlayerType.MEDIC:
-                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(medicHead, new Vector2((float)(space - 115 + i * 300), 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
+                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(medicHead, new Vector2(space - 115 + i * 300, 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
                             break;
                         case PlayerType.SNIPER:
-                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(sniperHead, new Vector2((float)(space - 115 + i * 300), 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
+                            GameInfo.Instance.ScreenManager.SpriteBatch.Draw(sniperHead, new Vector2(space - 115 + i * 300, 80.0f), null, Color.White, 0, originHead, 1.0f, SpriteEffects.None, 0.0f);
                             break;
                     }
                 }

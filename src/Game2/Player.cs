@@ -1192,7 +1192,7 @@ namespace Game2
             else if (type == PlayerType.MEDIC)
                 weapon.ActivatePowerUp();
             else if(type==PlayerType.SNIPER)
-                ((SniperRifle)weapon).timerShooting = 501;
+                weapon.timerShooting = 501;
             powerAnimPlayer.PlayAnimation(powerAnim);
         }
         public virtual void DeactivatePowerUp()
@@ -1228,13 +1228,13 @@ namespace Game2
             if (parachuteActive)
             {
                 if (type == PlayerType.GUNNER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 20 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 20 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.MEDIC)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 6 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 6 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.DEFENDER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 18 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 18 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.SNIPER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 15 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 15 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
             }
             animationPlayer.Draw(geom.position, color, 0, 1, flip);
             GameInfo.Instance.ScreenManager.SpriteBatch.End();
