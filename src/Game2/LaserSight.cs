@@ -26,7 +26,6 @@ namespace Game2
             // along angle.
             this.origin = new Vector2(0, texture.Height / 2);
             this.damage = damage;
-            this.damage = damage;
         }
 
         public override void Activate()
