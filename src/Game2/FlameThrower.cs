@@ -20,7 +20,7 @@ namespace Game2
             geom = new Geom();
             // The geom is created at its default position with a (20,0) offset; the owner is
             // expected to move it.
-            geom.CreateRectangleGeom(tex, new Vector2(geom.position.X, geom.position.Y), new Vector2(20, 0));
+            geom.CreateRectangleGeom(tex, geom.position, new Vector2(20, 0));
             geom.tag = this;
             geom.collisionCategory = Category.FlameThrower;
             geom.CollidesWith.Add(Category.Player);

@@ -188,14 +188,13 @@ namespace Game2
             {
                 float angle = MathHelper.TwoPi / nbOfBullet;
                 direction = new Vector2(1, 0);
-                Matrix rotate = new Matrix();
-                rotate = Matrix.CreateRotationZ((angle) * (i));
+                Matrix rotate = Matrix.CreateRotationZ(angle * i);
                 direction = Vector2.Transform(direction, rotate);
                 direction.Normalize();
                // activeBulletList.Count is read after the Add, so each bullet is given its own
                // 1-based slot number.
                activeBulletList.Add(bulletList[i]);
-               bulletList[i].Reset(new Vector2(position.X , position.Y), (direction), bulletList[i].damage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
+               bulletList[i].Reset(position, direction, bulletList[i].damage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
             }
 
         }

@@ -57,7 +57,7 @@ namespace Game2
             direction.X += RandomRecoil();
             float angle = SignedAngle(new Vector2(1, 0), direction);
 
-            ParticleManager.Instance.medicEmitter.Reset(new Vector2(playerPosition.X ,playerPosition.Y), Vector2.UnitX);
+            ParticleManager.Instance.medicEmitter.Reset(playerPosition, Vector2.UnitX);
             // Each shot costs 3000 units of the special timer, so nothing fires while less than
             // that is banked.
             if (!active||GameInfo.Instance.playerInfo[playerId].special.timer<3000)
