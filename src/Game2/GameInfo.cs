@@ -21,8 +21,8 @@ namespace Game2
         /// Always four slots, one per gamepad, each filled in the constructor so they are never
         /// null.
         /// </summary>
-        public PlayerInfo[] playerInfo = new PlayerInfo[4];
-        public PlayerType[] playerType = new PlayerType[4];
+        public PlayerInfo[] playerInfo = new PlayerInfo[InputState.MaxInputs];
+        public PlayerType[] playerType = new PlayerType[InputState.MaxInputs];
         public int numberOfPlayer;
         List<DrawableComponent> drawableComponentList = new List<DrawableComponent>();
         /// <summary>

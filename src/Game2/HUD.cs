@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using MenuGameState;
 
 namespace Game2
 {
@@ -86,9 +87,9 @@ namespace Game2
         {
             GameInfo.Instance.ScreenManager.SpriteBatch.Begin();
 
-            // The loop is hard-coded to four slots. playingPlayers, playerInfo and playerType must
-            // each hold at least four entries.
-            for (int i = 0; i < 4; i++)
+            // The loop covers one slot per gamepad. playingPlayers, playerInfo and playerType must
+            // each hold at least InputState.MaxInputs entries.
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 if (GameInfo.Instance.playingPlayers[i] != null)
                 {
