@@ -20,13 +20,13 @@ namespace Game2
             geom = new Geom();
             // The geom is created at its default position with a (20,0) offset; the owner is
             // expected to move it.
-            geom.CreateRectangleGeom(tex, new Vector2(geom.position.X, geom.position.Y), new Vector2(20, 0));
+            geom.CreateRectangleGeom(tex, geom.position, new Vector2(20, 0));
             geom.tag = this;
-            geom.collisionCategory = 10;
-            geom.CollidesWith.Add(0);
+            geom.collisionCategory = Category.FlameThrower;
+            geom.CollidesWith.Add(Category.Player);
             // Named "EnemyRunner", so collision handlers that check names treat the flame as that
             // enemy.
-            geom.name = "EnemyRunner";
+            geom.name = GeomName.EnemyRunner;
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
             geom.Active = false;
 

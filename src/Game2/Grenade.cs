@@ -119,7 +119,7 @@ namespace Game2
             geom.collisionCategory = Category.PlayerBullet;
             geom.team = Team.Neutral;
             geom.scale = 6f;
-            geom.name = "barrel";
+            geom.name = GeomName.Barrel;
             geom.Active = false;
         }
         public void Initialize()
@@ -188,14 +188,13 @@ namespace Game2
             {
                 float angle = MathHelper.TwoPi / nbOfBullet;
                 direction = new Vector2(1, 0);
-                Matrix rotate = new Matrix();
-                rotate = Matrix.CreateRotationZ((angle) * (i));
+                Matrix rotate = Matrix.CreateRotationZ(angle * i);
                 direction = Vector2.Transform(direction, rotate);
                 direction.Normalize();
                // activeBulletList.Count is read after the Add, so each bullet is given its own
                // 1-based slot number.
                activeBulletList.Add(bulletList[i]);
-               bulletList[i].Reset(new Vector2(position.X , position.Y), (direction), bulletList[i].damage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
+               bulletList[i].Reset(position, direction, bulletList[i].damage , weapon.bulletSpeed, 0, side, weapon.bulletTime, activeBulletList.Count);
             }
 
         }

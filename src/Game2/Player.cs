@@ -389,16 +389,16 @@ namespace Game2
             localBoundsSide1 = new Rectangle(x, y, width, height);
             localBoundsSideN1 = new Rectangle(x2, y, width, height);
             geom.tag = this;
-            // Team 1 together with the category lets shots and collisions tell players from
+            // The player team together with the category lets shots and collisions tell players from
             // enemies.
-            geom.team = 1;
+            geom.team = Team.Player;
             geom.collisionCategory = Category.Player;
             geom.CollidesWith.Add(Category.Pic);
             geom.CollidesWith.Add(Category.PowerUp);
             geom.CollidesWith.Add(Category.Enemy);
             geom.CollidesWith.Add(Category.Crusher);
             geom.CollidesWith.Add(Category.FlameThrower);
-            geom.name = "player";
+            geom.name = GeomName.Player;
             // Damage, healing and power-ups all arrive through this handler rather than through
             // Update.
             geom.OnCollision += new Geom.CollisionEventHandler(OnCollision);
@@ -472,9 +472,9 @@ namespace Game2
             }
             else if (type == PlayerType.MEDIC)
             {        
-                        // The medic's weapon is driven through UpdateWeapon2, which is empty here
+                        // The medic's weapon is driven through UpdateBothWeapons, which is empty here
                         // and meant to be overridden.
-                        UpdateWeapon2(gameTime, geom.position, firingDirection, ultraSpecialDirection, flashDirection, side);
+                        UpdateBothWeapons(gameTime, geom.position, firingDirection, ultraSpecialDirection, flashDirection, side);
             }
             
             else
@@ -628,7 +628,7 @@ namespace Game2
             }
         }
 
-        public virtual void UpdateWeapon2(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
+        public virtual void UpdateBothWeapons(GameTime gameTime, Vector2 position, Vector2 firingDirection, Vector2 specialDirection, Vector2 flashDirection, int side)
         { }
 
         /// <summary>
@@ -944,10 +944,10 @@ namespace Game2
             // Tiles are 64 px wide and 48 px tall. For example, bounds from X 100 to 132 cover
             // tiles 1 through 2. Since Right is exclusive, the -1 drops a tile the box only
             // touches.
-            int leftTile = (int)Math.Floor(bounds.Left / 64f);
-            int rightTile = (int)Math.Ceiling((bounds.Right / 64f)) - 1;
-            int topTile = (int)Math.Floor(bounds.Top / 48f);
-            int bottomTile = (int)Math.Ceiling((bounds.Bottom / 48f)) - 1;
+            int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
+            int rightTile = (int)Math.Ceiling(((float)bounds.Right / Tile.Width)) - 1;
+            int topTile = (int)Math.Floor((float)bounds.Top / Tile.Height);
+            int bottomTile = (int)Math.Ceiling(((float)bounds.Bottom / Tile.Height)) - 1;
 
             // Reset flag to search for ground collision.
             this.isOnGround = false;
@@ -1192,7 +1192,7 @@ namespace Game2
             else if (type == PlayerType.MEDIC)
                 weapon.ActivatePowerUp();
             else if(type==PlayerType.SNIPER)
-                ((SniperRifle)weapon).timerShooting = 501;
+                weapon.timerShooting = 501;
             powerAnimPlayer.PlayAnimation(powerAnim);
         }
         public virtual void DeactivatePowerUp()
@@ -1228,13 +1228,13 @@ namespace Game2
             if (parachuteActive)
             {
                 if (type == PlayerType.GUNNER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 20 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 20 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.MEDIC)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 6 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 6 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.DEFENDER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 18 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 18 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
                 if (type == PlayerType.SNIPER)
-                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 15 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2((int)parachuteTex.Width / 2, (int)parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
+                    GameInfo.Instance.ScreenManager.SpriteBatch.Draw(parachuteTex, new Vector2(geom.position.X - 15 * side, geom.position.Y - 70), null, Color.White, 0, new Vector2(parachuteTex.Width / 2, parachuteTex.Height / 2), 1, SpriteEffects.None, 0);
             }
             animationPlayer.Draw(geom.position, color, 0, 1, flip);
             GameInfo.Instance.ScreenManager.SpriteBatch.End();
@@ -1277,7 +1277,7 @@ namespace Game2
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
                 hit = true;
             }
-            else if (geom2.name == "enemybullet")
+            else if (geom2.name == GeomName.EnemyBullet)
             {
                 ParticleManager.Instance.bloodEmitter.Reset(geom2.position, Vector2.Zero);
                 ParticleManager.Instance.bloodEmitter.Start();
@@ -1289,7 +1289,7 @@ namespace Game2
                 SoundManagerInGame.Instance.PlaySound(SoundInGame.BulletImpactFlesh);
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
             }
-            else if(geom2.name == "healinggunbullet")
+            else if(geom2.name == GeomName.HealingGunBullet)
             {
                 // Healing bullets reuse the damage field as the heal amount, capped at maxLife.
                 life += ((Bullet)geom2.tag).damage;
@@ -1320,7 +1320,7 @@ namespace Game2
                 GamePad.SetVibration(GameInfo.Instance.playingPlayers[id].Value, 1f, 1f);
                 hit = true;
             }
-            else if (geom2.name == "powerup")
+            else if (geom2.name == GeomName.PowerUp)
             {
                 // Picking up a power-up goes through ActivatePowerUp, so a repeat pickup only
                 // restarts the 15 s timer.

@@ -31,15 +31,15 @@ namespace Game2
             this.texture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/Shield");
 
             //dimension de la geometry shield
-            Texture2D texh = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/shieldGeom");
+            Texture2D geomTexture = GameInfo.Instance.inGameContent.Load<Texture2D>("Sprites/Weapons/shieldGeom");
             // The collision length is the shield geometry texture's longer side, replacing the
             // length argument.
-            this.length = Math.Max(texh.Width, texh.Height);
+            this.length = Math.Max(geomTexture.Width, geomTexture.Height);
             geom = new Geom();
-            // Category 4 that reacts only to category 3.
-            geom.collisionCategory = 4;
-            geom.CollidesWith.Add(3);
-            geom.name = "shield";
+            // Category Shield that reacts only to EnemyBullet.
+            geom.collisionCategory = Category.Shield;
+            geom.CollidesWith.Add(Category.EnemyBullet);
+            geom.name = GeomName.Shield;
             geom.isLine = true;
             geom.Active = false;
             geom.OnCollision += this.OnCollision;
