@@ -219,7 +219,7 @@ namespace Game2
                 if (geomList[i].team == geomList[j].team)
                     return false;
 
-                bool test = true;
+                bool noMatch = true;
 
                 //On parcour la liste des categories avec lesquelles la geom [i] collisione
                 for (int k = 0; k < geomList[i].CollidesWith.Count; k++)
@@ -227,27 +227,27 @@ namespace Game2
                     //Si il trouve une match on break
                     if (geomList[i].CollidesWith[k] == geomList[j].collisionCategory)
                     {
-                        test = false;
+                        noMatch = false;
                         break;
                     }
                 }
 
                 //Si il n'a pas trouve de match on regarde si j collisione avec i
-                if (test)
+                if (noMatch)
                 {
                     //on re-parcour les geomet
                     for (int k = 0; k < geomList[j].CollidesWith.Count; k++)
                     {
                         if (geomList[j].CollidesWith[k] == geomList[i].collisionCategory)
                         {
-                            test = false;
+                            noMatch = false;
                             break;
                         }
                     }
                 }
 
                 //Si on n'a rien trouve on return false car elles ne collisionent pas
-                if (test)
+                if (noMatch)
                     return false;
 
                 // cas du raycasting(si l'une des 2 geom est une ligne)
