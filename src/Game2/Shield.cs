@@ -36,7 +36,7 @@ namespace Game2
             // length argument.
             this.length = Math.Max(geomTexture.Width, geomTexture.Height);
             geom = new Geom();
-            // Category Shield that reacts only to EnemyBullet.
+            // A shield that reacts only to enemy bullets.
             geom.collisionCategory = Category.Shield;
             geom.CollidesWith.Add(Category.EnemyBullet);
             geom.name = GeomName.Shield;
