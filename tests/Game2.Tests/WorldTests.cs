@@ -487,6 +487,8 @@ namespace Game2.Tests
             near.Freeze();
             far.Freeze();
             Set(near, "random", new Roll(true));
+            // The second blast ends the far one; it drops nothing, so the near one's power-up is the only one.
+            Set(far, "random", new Roll(false));
             float life = Get<float>(far, "life");
             float width = barrel.geom.width;
 
